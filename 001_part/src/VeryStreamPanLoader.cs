@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Holds no behaviour.
+/// </summary>
+[System.Serializable]
+public class VeryStreamPanLoader  : MonoBehaviour{
+		
+		
+		
+}
