@@ -247,8 +247,8 @@ public class Biographies : UnityEngine.MonoBehaviour
 		{
 			yield break;
 		}
-		xmlURL = Boo.Lang.Runtime.RuntimeServices.op_Addition(main.mediasfolder, "library/xml/");
-		bundleURL = Boo.Lang.Runtime.RuntimeServices.op_Addition(main.mediasfolder, "library/AssetBundles/");
+		xmlURL = Boo.Lang.Runtime.RuntimeServices.op_Addition(MuseumController.mediasfolder, "library/xml/");
+		bundleURL = Boo.Lang.Runtime.RuntimeServices.op_Addition(MuseumController.mediasfolder, "library/AssetBundles/");
 		camA = (UnityEngine.Camera)(object)UnityEngine.GameObject.Find("visitor/Wall Camera").GetComponent(typeof(UnityEngine.Camera));
 		camB = (UnityEngine.Camera)(object)UnityEngine.GameObject.Find("visitor/Wall Camera/Interface Text Camera").GetComponent(typeof(UnityEngine.Camera));
 		idBio = id;

@@ -21,7 +21,7 @@ public class JS_LookAtCameraYOnly : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		if (!main.MediathequeActive)
+		if (!MuseumController.MediathequeActive)
 		{
 			var offset = Camera.main.transform.position - transform.parent.position;
 			// Keeping only the y difference makes the parent turn about y and never tilt.

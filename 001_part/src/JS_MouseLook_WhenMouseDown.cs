@@ -20,11 +20,11 @@ public class JS_MouseLook_WhenMouseDown : MonoBehaviour
 
 	public float maximumY = 60;
 
-	private float rotationX;
+	public float rotationX;
 
 	private float nrotationX;
 
-	private float rotationY;
+	public float rotationY;
 
 	private float nrotationY;
 

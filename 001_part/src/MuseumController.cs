@@ -191,9 +191,9 @@ public class MuseumController : MonoBehaviour
         MouseLookY_script = MouseLookY_Gameobject.GetComponent("JS_MouseLook_WhenMouseDown");
         OneClickAndGo_script = gameObject.GetComponent("OneClickAndGo");
         ReadPrefs();
-        // The half-second delay lets the resolution change take effect before the panel rect is
-        // computed from Screen.width and Screen.height.
-        Invoke("RefreshToNewResolution", 0.5f);
+        // The panel rect is computed from Screen.width and Screen.height now, before the fade to
+        // black: a later refresh runs OneClickAndGo's StopTweens, which would stop that fade.
+        RefreshToNewResolution();
         // The web player always uses the remote config. A standalone build prefers a config file
         // under its data folder.
         if (UnityEngine.Application.isWebPlayer)

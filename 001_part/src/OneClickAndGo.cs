@@ -27,7 +27,7 @@ public class OneClickAndGo : MonoBehaviour
 	public Texture2D MapButtonCLOSE;
 	public Texture2D MapButtonSOLO;
 	private bool MapIsActive;
-	private bool BottomBarVisible;
+	public bool BottomBarVisible;
 	private bool MapButtonVisible;
 	private Collider HitCollider;
 	private Texture2D vignette;
@@ -89,7 +89,7 @@ public class OneClickAndGo : MonoBehaviour
 	{
 		this.PANEL = this.WindowAspect.customStyles[0];
 		this.CloseBTN = this.WindowAspect.customStyles[1];
-		this.main_script = this.gameObject.GetComponent("main");
+		this.main_script = this.gameObject.GetComponent("MuseumController");
 		this.WindowAspect.GetStyle("Box").fixedHeight = ((float) 24);
 		this.StartCoroutine_Auto(this.GetXMLdatas());
 		this.FadeInOutObj = GameObject.Find("ToKeep/FadeInOut");
@@ -199,7 +199,7 @@ public class OneClickAndGo : MonoBehaviour
 	/// </summary>
 	public virtual void LateUpdate()
 	{
-		if (main.SceneLoading || main.MediathequeActive)
+		if (MuseumController.SceneLoading || MuseumController.MediathequeActive)
 		{
 			return;
 		}
@@ -424,7 +424,7 @@ public class OneClickAndGo : MonoBehaviour
 		{
 			this.currentObjId = this.currentObjId + ".unity3d";
 		}
-		if (main.DirectAccesstoDataCard)
+		if (MuseumController.DirectAccesstoDataCard)
 		{
 			this.ViewMediaCard();
 		}
@@ -530,7 +530,7 @@ public class OneClickAndGo : MonoBehaviour
 	{
 		// Clears the front-view spot, which belongs only to the room being left.
 		this.CenteredPosition = Vector3.zero;
-		if (main.MediathequeActive)
+		if (MuseumController.MediathequeActive)
 		{
 			this.UnLoadMediatheque();
 		}
@@ -557,7 +557,7 @@ public class OneClickAndGo : MonoBehaviour
 	/// </summary>
 	public virtual void LoadMediatheque()
 	{
-		if (main.MediathequeActive)
+		if (MuseumController.MediathequeActive)
 		{
 			return;
 		}
@@ -572,7 +572,7 @@ public class OneClickAndGo : MonoBehaviour
 	/// </summary>
 	public virtual void GoMediatheque()
 	{
-		if (main.SceneLoading)
+		if (MuseumController.SceneLoading)
 		{
 			return;
 		}
@@ -581,7 +581,7 @@ public class OneClickAndGo : MonoBehaviour
 		this.MapIsActive = false;
 		this.MapButtonVisible = true;
 		RuntimeServices.SetProperty(this.main_script, "SceneName", "Mediatheque");
-		main.MediathequeActive = true;
+		MuseumController.MediathequeActive = true;
 		RuntimeServices.SetProperty(this.StandardCamera.GetComponent("JS_MouseLook_WhenMouseDown"), "enabled", false);
 		this.MyArrow.active = false;
 		this.FPC.active = false;
@@ -616,8 +616,8 @@ public class OneClickAndGo : MonoBehaviour
 		this.StandardCamera.clearFlags = CameraClearFlags.SolidColor;
 		this.StandardCamera.enabled = true;
 		RuntimeServices.SetProperty(this.StandardCamera.GetComponent("JS_MouseLook_WhenMouseDown"), "enabled", true);
-		main.MediathequeActive = false;
-		RuntimeServices.SetProperty(this.gameObject.GetComponent("main"), "LastSceneName", "Mediatheque");
+		MuseumController.MediathequeActive = false;
+		RuntimeServices.SetProperty(this.gameObject.GetComponent("MuseumController"), "LastSceneName", "Mediatheque");
 		this.MyArrow.active = true;
 	}
 	
@@ -640,7 +640,7 @@ public class OneClickAndGo : MonoBehaviour
 	
 	public virtual void OnGUI()
 	{
-		if (main.SceneLoading)
+		if (MuseumController.SceneLoading)
 		{
 			return;
 		}
@@ -1166,13 +1166,13 @@ public class OneClickAndGo : MonoBehaviour
 				// cleared, which hides the button.
 				if (GUILayout.Button(this.FrontviewButton, new GUILayoutOption[0]) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.RightArrow))
 				{
-					if (!main.SceneLoading)
+					if (!MuseumController.SceneLoading)
 					{
 						object currentSceneName = UnityRuntimeServices.GetProperty(this.main_script, "SceneName");
 						if (RuntimeServices.EqualityOperator(currentSceneName, "Seenby") || RuntimeServices.EqualityOperator(currentSceneName, "Seenby_2") || RuntimeServices.EqualityOperator(currentSceneName, "Seenby_3") || RuntimeServices.EqualityOperator(currentSceneName, "Seenby_4") || RuntimeServices.EqualityOperator(currentSceneName, "Seenby_5") || RuntimeServices.EqualityOperator(currentSceneName, "Seenby_6"))
 						{
 							// Reuses SceneLoading as an input lock until FrontMoveDone clears it.
-							main.SceneLoading = true;
+							MuseumController.SceneLoading = true;
 							RuntimeServices.SetProperty(this.FPC.GetComponent("JS_MouseLook_WhenMouseDown"), "enabled", false);
 							RuntimeServices.SetProperty(this.StandardCamera.GetComponent("JS_MouseLook_WhenMouseDown"), "enabled", false);
 							iTween.MoveTo(this.gameObject, new Boo.Lang.Hash { { "x", this.CenteredPosition.x }, { "z", this.CenteredPosition.z }, { "time", 2 }, { "oncomplete", "FrontMoveDone" }, { "oncompletetarget", this.gameObject } });
@@ -1226,7 +1226,7 @@ public class OneClickAndGo : MonoBehaviour
 		RuntimeServices.SetProperty(this.FPC.GetComponent("JS_MouseLook_WhenMouseDown"), "rotationX", ((float) 0));
 		RuntimeServices.SetProperty(this.StandardCamera.GetComponent("JS_MouseLook_WhenMouseDown"), "enabled", true);
 		RuntimeServices.SetProperty(this.StandardCamera.GetComponent("JS_MouseLook_WhenMouseDown"), "rotationY", ((float) 0));
-		main.SceneLoading = false;
+		MuseumController.SceneLoading = false;
 		this.CenteredPosition = Vector3.zero;
 		this.ShowBottomBar();
 	}
@@ -1238,21 +1238,21 @@ public class OneClickAndGo : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator ApplicationDatasUpdate()
 	{
-		string ConfigFileXML = main.mediasfolder + "updates/XML/config.xml";
+		string ConfigFileXML = MuseumController.mediasfolder + "updates/XML/config.xml";
 		WWW www_config = new WWW(ConfigFileXML);
-		string currentversion = main.application_release;
-		main.application_release = ": CHECKING for UPDATES. PLEASE WAIT...";
+		string currentversion = MuseumController.application_release;
+		MuseumController.application_release = ": CHECKING for UPDATES. PLEASE WAIT...";
 		yield return www_config;
 		if (www_config.error != null)
 		{
-			main.application_release = ": UPDATE ERROR.";
+			MuseumController.application_release = ": UPDATE ERROR.";
 			MonoBehaviour.print("XML CONFIG download failed. (Incorrect link or no Connection) " + ConfigFileXML + " " + www_config.error);
 			yield break;
 		}
 		// In the editor nothing is written, even when the check succeeded.
 		if (Application.isEditor)
 		{
-			main.application_release = currentversion + " CAN'T UPDATE IN Editor Mode !";
+			MuseumController.application_release = currentversion + " CAN'T UPDATE IN Editor Mode !";
 			yield break;
 		}
 		XmlDocument update_info = new XmlDocument();
@@ -1261,10 +1261,10 @@ public class OneClickAndGo : MonoBehaviour
 		string new_application_release = update_info.GetElementsByTagName("application").Item(0).Attributes["release"].Value;
 		if (new_application_release == currentversion)
 		{
-			main.application_release = currentversion + " is up to date.";
+			MuseumController.application_release = currentversion + " is up to date.";
 			yield break;
 		}
-		string DataBaseXML = main.mediasfolder + "updates/XML/4unity.xml";
+		string DataBaseXML = MuseumController.mediasfolder + "updates/XML/4unity.xml";
 		WWW www = new WWW(DataBaseXML);
 		yield return www;
 		if (www.error != null)
@@ -1279,8 +1279,8 @@ public class OneClickAndGo : MonoBehaviour
 		// The config is saved and applied even when the catalogue download failed, so the release
 		// is marked new with old catalogue data.
 		this.WriteFile("XML" + Path.DirectorySeparatorChar + "config.xml", www_config.text);
-		main.xml.LoadXml(WWW.UnEscapeURL(www_config.text));
-		main.application_release = currentversion + " : UPDATED with SUCCESS to version " + new_application_release;
+		MuseumController.xml.LoadXml(WWW.UnEscapeURL(www_config.text));
+		MuseumController.application_release = currentversion + " : UPDATED with SUCCESS to version " + new_application_release;
 	}
 	
 	public virtual IEnumerator GetXMLdatas()
@@ -1315,7 +1315,7 @@ public class OneClickAndGo : MonoBehaviour
 	{
 		if (this.xml_datas.GetElementsByTagName("ref_" + this.currentObjId).Item(0) != null)
 		{
-			object theLastSceneName = UnityRuntimeServices.GetProperty(this.gameObject.GetComponent("main"), "LastSceneName");
+			object theLastSceneName = UnityRuntimeServices.GetProperty(this.gameObject.GetComponent("MuseumController"), "LastSceneName");
 			if (RuntimeServices.EqualityOperator(theLastSceneName, "VG_GG"))
 			{
 				MediaGUI.relatedkey = "ean";
@@ -1353,7 +1353,7 @@ public class OneClickAndGo : MonoBehaviour
 		this.MapIsActive = false;
 		this.MapButtonVisible = false;
 		this.BottomBarVisible = false;
-		main.SceneLoading = true;
+		MuseumController.SceneLoading = true;
 		RuntimeServices.SetProperty(this.FPC.GetComponent("JS_MouseLook_WhenMouseDown"), "enabled", false);
 		RuntimeServices.SetProperty(this.StandardCamera.GetComponent("JS_MouseLook_WhenMouseDown"), "enabled", false);
 	}
@@ -1364,7 +1364,7 @@ public class OneClickAndGo : MonoBehaviour
 		{
 			this.gameObject.SendMessage("AudioFadeIN");
 		}
-		main.SceneLoading = false;
+		MuseumController.SceneLoading = false;
 		RuntimeServices.SetProperty(this.FPC.GetComponent("JS_MouseLook_WhenMouseDown"), "enabled", true);
 		RuntimeServices.SetProperty(this.StandardCamera.GetComponent("JS_MouseLook_WhenMouseDown"), "enabled", true);
 		this.MapButtonVisible = true;

@@ -8,7 +8,7 @@ public class PlaceVisitor  : MonoBehaviour {
 	/// </summary>
 	void  OnLevelWasLoaded ( int  level  ){
 		GameObject  iPlayer = GameObject.Find("ToKeep/Visitor");
-		string  iCome=main.ComeForm;               
+		string  iCome=MuseumController.ComeForm;               
                
         if(iCome!="Intro"){
 		   

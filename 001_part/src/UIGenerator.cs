@@ -52,7 +52,7 @@ public class UIGenerator : MonoBehaviour {
     
 	public virtual IEnumerator Start () {
 	
-		xmlURL = main.libraryQuery + "interface.php";
+		xmlURL = MuseumController.libraryQuery + "interface.php";
 		
 		GameObject[] ui = GameObject.FindGameObjectsWithTag("UIDeco");
 		

@@ -39,7 +39,7 @@ public class VideoAudioTrigger  : MonoBehaviour {
 		float distance= Vector3.Distance(Camera.main.transform.position , transform.position);
 		
 		// Nothing starts while main.SceneLoading is true.
-		if (distance<=DistanceOfLoading && main.SceneLoading==false ){
+		if (distance<=DistanceOfLoading && MuseumController.SceneLoading==false ){
 			if (VideoReady){
 				if (!movieTexture.isPlaying){
 					VideoFaceSupport.collider.enabled=true;
@@ -66,11 +66,11 @@ public class VideoAudioTrigger  : MonoBehaviour {
 
 	IEnumerator LoadVideo(){
 		
-		if (main.hq) {
+		if (MuseumController.HighQuality) {
 			// The folder prefix is written back into VideoUrl, so each new load prefixes it again.
-			VideoUrl=main.mediasfolder+"videos_hq/"+VideoUrl;
+			VideoUrl=MuseumController.mediasfolder+"videos_hq/"+VideoUrl;
 		}else{
-			VideoUrl=VideoUrl=main.mediasfolder+"videos/"+VideoUrl;
+			VideoUrl=VideoUrl=MuseumController.mediasfolder+"videos/"+VideoUrl;
 		}
 		
 		 

@@ -44,10 +44,10 @@ public class VideoMaisonMeldevex  : MonoBehaviour {
 		
 		 
 		string VideoUrl;		
-		if (main.hq) {
-			VideoUrl=main.mediasfolder+"videos_hq/"+Url;
+		if (MuseumController.HighQuality) {
+			VideoUrl=MuseumController.mediasfolder+"videos_hq/"+Url;
 		}else{
-			VideoUrl=main.mediasfolder+"videos/"+Url;
+			VideoUrl=MuseumController.mediasfolder+"videos/"+Url;
 		}
 			
         www=new WWW(VideoUrl);

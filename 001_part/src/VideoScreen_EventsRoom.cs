@@ -41,10 +41,10 @@ public class VideoScreen_EventsRoom  : MonoBehaviour {
 		iTween.LookTo (FPC,iTween.Hash("looktarget",transform.position,"axis","y","time",3.0f));
 		
 		string VideoUrl;		
-		if (main.hq) {
-			VideoUrl=main.mediasfolder+"videos_hq/"+Urls[((int)videoNumber)-1];
+		if (MuseumController.HighQuality) {
+			VideoUrl=MuseumController.mediasfolder+"videos_hq/"+Urls[((int)videoNumber)-1];
 		}else{
-			VideoUrl=main.mediasfolder+"videos/"+Urls[((int)videoNumber)-1];
+			VideoUrl=MuseumController.mediasfolder+"videos/"+Urls[((int)videoNumber)-1];
 		}
 			
         www=new WWW(VideoUrl);

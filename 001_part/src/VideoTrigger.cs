@@ -55,11 +55,11 @@ public class VideoTrigger : MonoBehaviour {
 
 	IEnumerator LoadVideo(){
 		
-		if (main.hq) {
+		if (MuseumController.HighQuality) {
 			// The folder prefix is written back into VideoUrl, so a second load prefixes it twice.
-			VideoUrl=main.mediasfolder+"videos_hq/"+VideoUrl;
+			VideoUrl=MuseumController.mediasfolder+"videos_hq/"+VideoUrl;
 		}else{
-			VideoUrl=main.mediasfolder+"videos/"+VideoUrl;
+			VideoUrl=MuseumController.mediasfolder+"videos/"+VideoUrl;
 		}
 		
 		 
