@@ -119,8 +119,8 @@ public class DestinationMover : MonoBehaviour
                     h1.Add("x", HitPoint.x);
                     h1.Add("z", HitPoint.z);
                     h1.Add("easetype", "easeOutSine");
-                    // Duration is Speed times the hit distance: 10 units at Speed 5 gives 50 s.
-                    h1.Add("time", Speed * h.distance);
+                    // Duration grows with distance: 10 units at Speed 5 gives 2 s.
+                    h1.Add("time", h.distance / Speed);
                     h1.Add("oncomplete", "EndMove");
                     h1.Add("oncompletetarget", gameObject);
                     h1.Add("onupdate", "UpdateOnMoveTo");
