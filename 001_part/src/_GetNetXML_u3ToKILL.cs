@@ -27,7 +27,7 @@ public class _GetNetXML_u3ToKILL : MonoBehaviour
 		// The text is unescaped before parsing, so percent-encoded characters in the file become
 		// literal.
 		xml.LoadXml(WWW.UnEscapeURL(www.text));
-		string[] xmlInfo = GetSceneInfo("hall");
+		string[] xmlInfo = GetSceneInfo("Hall");
 		print ("URL="+xmlInfo[0]+" SOUND="+xmlInfo[1]);
 
 	}
