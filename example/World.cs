@@ -43,8 +43,20 @@ namespace MuseumHost
         {
             Settings = o;
             Host.Reset();
-            // A new run starts the scripts' shared (static) state afresh, as a new process would.
-            foreach (var t in typeof(MuseumController).Assembly.GetTypes()) t.TypeInitializer?.Invoke(null, null);
+            // A new run starts the scripts' shared (static) state afresh, as a new process would:
+            // static fields back to their defaults, then each type initializer called again (a
+            // reflection Invoke of it runs it only once per process).
+            foreach (var t in typeof(MuseumController).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+            {
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (t.TypeInitializer == null) continue;
+                var init = new System.Reflection.Emit.DynamicMethod("init", null, Type.EmptyTypes, t.Module, true);
+                var il = init.GetILGenerator();
+                il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+                il.Emit(System.Reflection.Emit.OpCodes.Ret);
+                init.Invoke(null, null);
+            }
             Application.dataPath = o.DataPath;
             Directory.CreateDirectory(o.State);
             PlayerPrefs.FilePath = Path.Combine(o.State, "PlayerPrefs.txt");

@@ -13,7 +13,7 @@ public class CatButton : UnityEngine.MonoBehaviour
 
 	private object clicked;
 
-	private object _UIGenerator;
+	public object _UIGenerator;
 
 	public CatButton()
 	{

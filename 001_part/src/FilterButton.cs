@@ -13,7 +13,7 @@ public class FilterButton : UnityEngine.MonoBehaviour
 
 	private object clicked;
 
-	private object _UIGenerator;
+	public object _UIGenerator;
 
 	public FilterButton()
 	{
@@ -33,12 +33,12 @@ public class FilterButton : UnityEngine.MonoBehaviour
 		// A press counts as a click only when it is released within 0.3 seconds of the press.
 		if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityEngine.Time.time, clicked), 0.3f)))
 		{
-			// SetFilter receives the three values filterID, 0 and 1 in that order.
-			UnityScript.Lang.Array args = (System.Array)new int[3]
+			// SetFilter receives filterID, false (send the request) and true (a second click clears it).
+			UnityScript.Lang.Array args = (System.Array)new object[3]
 			{
 				filterID,
-				0,
-				1
+				false,
+				true
 			};
 			UnityScript.Lang.UnityRuntimeServices.Invoke(_UIGenerator, "SendMessage", new object[2] { "SetFilter", args }, typeof(UnityEngine.MonoBehaviour));
 		}

@@ -13,7 +13,7 @@ public class KeywordButton : UnityEngine.MonoBehaviour
 
 	private object clicked;
 
-	private object _UIGenerator;
+	public object _UIGenerator;
 
 	public KeywordButton()
 	{

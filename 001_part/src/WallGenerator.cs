@@ -136,27 +136,35 @@ public class WallGenerator : MonoBehaviour
 			www.Dispose();
 			www=null;
 			loadingStatus=2;
-			urlBaseThumbnails = MuseumController.libraryMediasFolder;
-			WallGenerator.xmlThumbnails=xmlResult.GetElementsByTagName("th");
-			NumberOfSlides = xmlThumbnails.Count;
-			if(NumberOfSlides==0)
-			{
-				displayNoResult=true;
-			}
-			// The first batch is capped at 200; 450 results give 200, then 400, then 450.
-			nbSlidesToDisplay = Mathf.Min(200,NumberOfSlides);
-			nbSlidesDisplayed=0;
-			// Holds one end position and one width per row; WallLength reads exactly three.
-			endPos=new UnityScript.Lang.Array(0F,0F,0F);
-			endRatio=new UnityScript.Lang.Array(0F,0F,0F);
-			slideFolder = new GameObject("slides");
-			slideFolder.transform.parent=gameObject.transform;
-			MakeWall();
+			BuildWall();
 		}
 		else
 		{
 			print("ERROR "+www.error);
 		}
+	}
+		
+	/// <summary>
+	/// Builds the wall from the last result; testButton's "build" calls it again.
+	/// </summary>
+	public virtual void BuildWall()
+	{
+		urlBaseThumbnails = MuseumController.libraryMediasFolder;
+		WallGenerator.xmlThumbnails=xmlResult.GetElementsByTagName("th");
+		NumberOfSlides = xmlThumbnails.Count;
+		if(NumberOfSlides==0)
+		{
+			displayNoResult=true;
+		}
+		// The first batch is capped at 200; 450 results give 200, then 400, then 450.
+		nbSlidesToDisplay = Mathf.Min(200,NumberOfSlides);
+		nbSlidesDisplayed=0;
+		// Holds one end position and one width per row; WallLength reads exactly three.
+		endPos=new UnityScript.Lang.Array(0F,0F,0F);
+		endRatio=new UnityScript.Lang.Array(0F,0F,0F);
+		slideFolder = new GameObject("slides");
+		slideFolder.transform.parent=gameObject.transform;
+		MakeWall();
 	}
 		
 	public virtual string GetIDFromIndex(object index)

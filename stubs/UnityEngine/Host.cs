@@ -78,6 +78,16 @@ namespace UnityEngine
             return s.z > 0;
         }
 
+        /// <summary>Makes the object and its children a prefab: an asset, out of the scene (Find and the
+        /// frame loop no longer see it); Instantiate puts an active copy in the scene.</summary>
+        public static GameObject Prefab(GameObject g)
+        {
+            objects.Remove(g);
+            scripts.RemoveAll(m => m.gameObject == g);
+            foreach (Transform c in g.transform) Prefab(c.gameObject);
+            return g;
+        }
+
         // ---- GUI hooks for the GUI stand-in ----
         /// <summary>Records a drawn control on this frame's text screen.</summary>
         public static void Draw(string kind, string text) => drawing.Add(string.IsNullOrEmpty(text) ? kind : kind + ": " + text);
@@ -115,6 +125,7 @@ namespace UnityEngine
             drawing = new List<string>(); sliderCount = 0;
             foreach (var m in Live()) if (m.started) { GUI.BeginOnGUI(); Call(m, "OnGUI"); }
             GUIElement.DrawAll();
+            TextMesh.DrawAll();
             Screen = drawing;
             if (click != null && !ClickDone) { Debug.Log("(host) nothing to click named \"" + click + "\""); click = null; }
             EndFrame();

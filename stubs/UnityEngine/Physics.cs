@@ -82,8 +82,9 @@ namespace UnityEngine
         public Material material { get => sharedMaterial ??= new Material(); set => sharedMaterial = value; }
         public Material[] materials { get => new[] { material }; set => sharedMaterial = value.FirstOrDefault(); }
 
-        /// <summary>World box around the object's mesh (a unit cube without one).</summary>
-        public Bounds bounds => WorldBounds(GetComponent<MeshFilter>()?.sharedMesh?.bounds ?? new Bounds(Vector3.zero, Vector3.one), transform);
+        /// <summary>World box around the object's mesh or text (a unit cube without either).</summary>
+        public Bounds bounds => WorldBounds(LocalBounds, transform);
+        internal Bounds LocalBounds => GetComponent<MeshFilter>()?.sharedMesh?.bounds ?? GetComponent<TextMesh>()?.Box ?? new Bounds(Vector3.zero, Vector3.one);
 
         internal static Bounds WorldBounds(Bounds local, Transform t)
         {
@@ -100,6 +101,28 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
+        /// <summary>The text's box from its upper left corner: 0.06 a character, 0.15 a line.</summary>
+        internal Bounds Box
+        {
+            get
+            {
+                string[] lines = text.Split('\n');
+                var size = new Vector3(lines.Max(l => l.Length) * 0.06f, lines.Length * 0.15f, 0);
+                return new Bounds(new Vector3(size.x / 2, -size.y / 2, 0), size);
+            }
+        }
+        /// <summary>Shown texts the main camera sees go on the text screen, with their material's name.</summary>
+        internal static void DrawAll()
+        {
+            Camera cam = Camera.main;
+            if (cam == null) return;
+            foreach (TextMesh t in Object.FindObjectsOfType(typeof(TextMesh)))
+            {
+                Vector3 s = cam.WorldToScreenPoint(t.transform.position);
+                if (t.text != "" && t.renderer is Renderer r && r.enabled && s.z > 0 && s.x >= 0 && s.x <= Screen.width && s.y >= 0 && s.y <= Screen.height)
+                    Host.Draw("Text", GUI.Flat(t.text) + (r.sharedMaterial ? " (" + r.sharedMaterial.name + ")" : ""));
+            }
+        }
     }
 
     public class Light : Behaviour
