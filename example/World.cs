@@ -193,9 +193,9 @@ namespace MuseumHost
                 Make("PositionFrom_" + room, null, new Vector3(0, 3.064758f, -5));
                 Make("PositionFrom_" + room, positions.transform, new Vector3(0, 3.064758f, -5));
             }
+            Library.Build(this, level);
             Rooms.Build(this, level);
             RoomScripts.Build(this, level);
-            Library.Build(this, level);
         }
 
         /// <summary>A floor on the ground layer: a box the walk's rays land on.</summary>
