@@ -70,11 +70,11 @@ namespace UnityEngine
         // ---- what every control does ----
         /// <summary>Text as one screen line: runs of white space (new lines too) become one space.</summary>
         internal static string Flat(string s) => s == null ? "" : string.Join(" ", s.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
-        /// <summary>What the host names a control by: its text, else its texture's name, else its style's name.</summary>
+        /// <summary>What the host names a control by: its text, else its texture's name (if it has one), else its style's name.</summary>
         internal static string Key(GUIContent c, GUIStyle style)
         {
             string t = Flat(c.text);
-            return t != "" ? t : c.image ? c.image.name : style?.name ?? "";
+            return t != "" ? t : c.image && c.image.name != "" ? c.image.name : style?.name ?? "";
         }
         internal static void Show(string kind, GUIContent c) => Host.Draw(kind, Key(c, null));
         internal static bool Press(string kind, GUIContent c, GUIStyle style) { string k = Key(c, style); Host.Draw(kind, k); return Host.TakeClick(k); }
