@@ -43,8 +43,15 @@ namespace MuseumHost
         {
             Settings = o;
             Host.Reset();
-            // A new run starts the scripts' shared (static) state afresh, as a new process would.
-            foreach (var t in typeof(MuseumController).Assembly.GetTypes()) t.TypeInitializer?.Invoke(null, null);
+            // A new run starts the scripts' shared (static) state afresh, as a new process would:
+            // every static field at its default, then the type's initializer run again (through a
+            // delegate: reflection's Invoke does not run an initializer a second time).
+            foreach (var t in typeof(MuseumController).Assembly.GetTypes())
+            {
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (t.TypeInitializer != null) ((Action)Activator.CreateInstance(typeof(Action), null, t.TypeInitializer.MethodHandle.GetFunctionPointer()))();
+            }
             Application.dataPath = o.DataPath;
             Directory.CreateDirectory(o.State);
             PlayerPrefs.FilePath = Path.Combine(o.State, "PlayerPrefs.txt");
@@ -181,9 +188,9 @@ namespace MuseumHost
                 Make("PositionFrom_" + room, null, new Vector3(0, 3.064758f, -5));
                 Make("PositionFrom_" + room, positions.transform, new Vector3(0, 3.064758f, -5));
             }
+            Library.Build(this, level);
             Rooms.Build(this, level);
             RoomScripts.Build(this, level);
-            Library.Build(this, level);
         }
 
         /// <summary>A floor on the ground layer: a box the walk's rays land on.</summary>
