@@ -1,10 +1,104 @@
-// The host's part: what the rooms' scene files hold (floors, doors, artworks).
+// The host's part: what the rooms' scene files hold (walls, doors, artworks, the objects
+// SendQuitToScene reaches) and, in the library level, the library visitor's cameras.
+using System;
+using System.Linq;
 using UnityEngine;
 
 namespace MuseumHost
 {
     public static class Rooms
     {
-        public static void Build(World world, string level) { }
+        /// <summary>Each room's artworks by catalogue id (XML/4unity.xml): a picture, then a cut-out model.</summary>
+        static readonly string[] Artworks =
+        {
+            "Hall 1101 1102", "Pastel 1201", "White 1301", "Black_White 1401", "Black 1501", "Animal 1601", "Embroidery 1701",
+            "Red 1801", "Very 1901 1902", "VG_GG 2001 2002", "Seenby 2101", "Seenby_2 2201", "Seenby_3 2301 2302",
+            "Friends 2401", "Events 2501", "Company 2601"
+        };
+
+        /// <summary>A room: a box of walls 40 m wide on the occlusion layer; on the far wall (z = 20) doors to
+        /// the rooms before and after it in the config (and the library, in the Hall) and its picture; a
+        /// model standing on the right where it has one; the objects the scripts send to when the visitor leaves.</summary>
+        public static void Build(World world, string level)
+        {
+            if (level == "mediatheque") { LibraryVisitor(); return; }
+            string[] rooms = world.RoomNames.Where(r => r != "Intro" && r != "Mediatheque").ToArray();
+            int i = Array.IndexOf(rooms, level);
+            if (i < 0) return;
+            // The map also names arrivals from the Hall's second and third doors.
+            foreach (var from in new[] { "Hall2", "Hall3" })
+            {
+                World.Make("PositionFrom_" + from, null, new Vector3(0, 3.064758f, -5));
+                World.Make("PositionFrom_" + from, GameObject.Find("visitor_positions").transform, new Vector3(0, 3.064758f, -5));
+            }
+            foreach (var (c, s) in new[] { (new Vector3(0, 4, 20.2f), new Vector3(40, 8, 0.4f)), (new Vector3(0, 4, -20.2f), new Vector3(40, 8, 0.4f)),
+                                           (new Vector3(20.2f, 4, 0), new Vector3(0.4f, 8, 40)), (new Vector3(-20.2f, 4, 0), new Vector3(0.4f, 8, 40)) })
+                Box("Wall", c, s).layer = World.OcclusionLayer;
+            Box(rooms[(i + rooms.Length - 1) % rooms.Length], new Vector3(-12, 2.6f, 19.85f), new Vector3(3, 5, 0.3f)).tag = "Door";
+            Box(rooms[(i + 1) % rooms.Length], new Vector3(12, 2.6f, 19.85f), new Vector3(3, 5, 0.3f)).tag = "Door";
+            if (level == "Hall") Box("Mediatheque", new Vector3(4, 2.6f, 19.85f), new Vector3(3, 5, 0.3f)).tag = "Door";
+            string[] ids = Artworks.Select(a => a.Split(' ')).FirstOrDefault(a => a[0] == level) ?? new[] { level };
+            if (ids.Length > 1) Artwork(ids[1], "Picture", new Vector3(-4, 3.1f, 19.95f), 2, 3, World.Blank(ids[1], 16, 8), 0.5f);
+            if (ids.Length > 2)
+            {
+                // A cut-out: the left half of its texture is transparent.
+                var cut = World.Blank(ids[2]);
+                for (int x = 0; x < 4; x++) for (int y = 0; y < 8; y++) cut.SetPixel(x, y, new Color(0, 0, 0, 0));
+                cut.Apply();
+                Artwork(ids[2], "Model", new Vector3(6, 2.1f, 8), 2, 4, cut, 1);
+            }
+            switch (level)
+            {
+                case "Very": for (int z = 1; z < 12; z++) World.Make("ZONE " + z, null, new Vector3(-18 + 3 * z, 0.1f, 0)); break;
+                case "VG_GG":
+                    var remoters = World.Make("VideoRemoters");
+                    World.Make("video1_trigger", remoters.transform, new Vector3(-10, 0.1f, 10));
+                    World.Make("video2_trigger", remoters.transform, new Vector3(10, 0.1f, 10));
+                    break;
+                case "Friends":
+                    for (int k = 0; k < 4; k++)
+                    {
+                        var vignette = World.Make("VignetteCelebrites" + "ABCD"[k], null, new Vector3(-15 + 6 * k, 2, 19));
+                        World.Make("videoTrigger", vignette.transform, new Vector3(-15 + 6 * k, 0.1f, 15));
+                    }
+                    break;
+                case "Events": World.Make("VideoScreen", null, new Vector3(-19.9f, 3, 0)); break;
+                case "Company": World.Make("VideoScreen", World.Make("Video").transform, new Vector3(-19.9f, 3, 0)); break;
+            }
+        }
+
+        static GameObject Box(string name, Vector3 centre, Vector3 size)
+        {
+            var g = World.Make(name, null, centre, typeof(BoxCollider));
+            ((BoxCollider)g.collider).size = size;
+            return g;
+        }
+
+        /// <summary>A flat artwork facing the visitor (-z) on the zoomable layer, w by h metres, whose
+        /// mesh shows the part of its texture from u = 0 to <paramref name="u"/> (UVs 0 and 3 are its corners).</summary>
+        static void Artwork(string id, string tag, Vector3 centre, float w, float h, Texture2D texture, float u)
+        {
+            var g = World.Make(id, null, centre, typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider));
+            g.tag = tag;
+            g.layer = World.ZoomableLayer;
+            g.renderer.material.mainTexture = texture;
+            ((MeshFilter)g.GetComponent(typeof(MeshFilter))).mesh = new Mesh
+            {
+                vertices = new[] { new Vector3(-w / 2, -h / 2, 0), new Vector3(w / 2, -h / 2, 0), new Vector3(-w / 2, h / 2, 0), new Vector3(w / 2, h / 2, 0) },
+                uv = new[] { new Vector2(0, 0), new Vector2(u, 0), new Vector2(0, 1), new Vector2(u, 1) },
+                triangles = new[] { 0, 2, 1, 2, 3, 1 }
+            };
+        }
+
+        /// <summary>What leaving the library needs (unless the library's own level made it): the
+        /// library visitor with its wall camera (the main camera there) and its text camera.</summary>
+        static void LibraryVisitor()
+        {
+            if (GameObject.Find("visitor/Wall Camera/Interface Text Camera")) return;
+            var visitor = World.Make("visitor", null, new Vector3(0, 3, -5));
+            var wall = World.Make("Wall Camera", visitor.transform, new Vector3(0, 3, -5), typeof(Camera));
+            wall.tag = "MainCamera";
+            World.Make("Interface Text Camera", wall.transform, new Vector3(0, 3, -5), typeof(Camera));
+        }
     }
 }
