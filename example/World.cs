@@ -44,18 +44,13 @@ namespace MuseumHost
             Settings = o;
             Host.Reset();
             // A new run starts the scripts' shared (static) state afresh, as a new process would:
-            // static fields back to their defaults, then each type initializer called again (a
-            // reflection Invoke of it runs it only once per process).
-            foreach (var t in typeof(MuseumController).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+            // every static field at its default, then the type's initializer run again (through a
+            // delegate: reflection's Invoke does not run an initializer a second time).
+            foreach (var t in typeof(MuseumController).Assembly.GetTypes())
             {
-                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                if (t.TypeInitializer == null) continue;
-                var init = new System.Reflection.Emit.DynamicMethod("init", null, Type.EmptyTypes, t.Module, true);
-                var il = init.GetILGenerator();
-                il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
-                il.Emit(System.Reflection.Emit.OpCodes.Ret);
-                init.Invoke(null, null);
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (t.TypeInitializer != null) ((Action)Activator.CreateInstance(typeof(Action), null, t.TypeInitializer.MethodHandle.GetFunctionPointer()))();
             }
             Application.dataPath = o.DataPath;
             Directory.CreateDirectory(o.State);

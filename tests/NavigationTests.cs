@@ -1,195 +1,179 @@
-using System;
+using System.IO;
 using System.Linq;
-using MuseumHost;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J26, J27: the older navigation scripts and the mouse look, each on its object in a short
-/// scene: a floor with its top at y 1, a visitor 20 units back with its first person controller
-/// and the main camera looking along z.</summary>
-public class NavigationTests : IDisposable
+/// <summary>J4–J7, J9: map, room change, click to walk, artwork card, library door, in the rooms the start builds.</summary>
+public class NavigationTests
 {
-    readonly GameObject floor, visitor, fpc, cam, label;
-
-    public NavigationTests()
+    static TestMuseum InHall()
     {
-        Host.Reset();
-        floor = World.Floor("Floor", new Vector3(0, 0.9f, 0), new Vector3(60, 0.2f, 60));
-        visitor = World.Make("Visitor", null, new Vector3(0, 3.064758f, -20));
-        fpc = World.Make("First Person Controller", visitor.transform, new Vector3(0, 4, -20));
-        cam = World.Make("Main Camera", fpc.transform, new Vector3(0, 5, -20), typeof(Camera));
-        cam.tag = "MainCamera";
-        label = World.Make("Label", null, default, typeof(GUIText));
+        var m = new TestMuseum();
+        m.Run("wait 20", "click _close_");
+        return m;
     }
 
-    public void Dispose() => Host.Reset();
+    static Transform Visitor => GameObject.Find("ToKeep/Visitor").transform;
+    static OneClickAndGo Walk => (OneClickAndGo)Visitor.GetComponent(typeof(OneClickAndGo));
+    static object Field(string name) => typeof(OneClickAndGo).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Walk);
+    static string Mouse(Vector3 world) { var s = Camera.main.WorldToScreenPoint(world); return "mouse " + s.x + " " + s.y; }
 
-    static void Aim(Vector3 p) { var s = Camera.main.WorldToScreenPoint(p); Host.MoveMouse(s.x, s.y); Host.Frame(); }
-    static void Press(float hold) { Host.MouseDown(); Host.Run(hold); Host.MouseUp(); Host.Frame(); }
-    static GameObject Box(string name, Vector3 at, Vector3 size, string tag = "Untagged")
+    [Fact]
+    public void AShortClickOnTheFloorWalksThereOnTheGroundAndAWallStopsTheWalk()
     {
-        var g = World.Make(name, null, at, typeof(BoxCollider));
-        g.transform.localScale = size; g.tag = tag;
-        return g;
-    }
-    Vector3 At => visitor.transform.position;
-
-    GameObject Marker()
-    {
-        var marker = Box("Marker", new Vector3(6, 2, 0), Vector3.one);
-        ((Waypoint)marker.AddComponent(typeof(Waypoint))).Visitor = visitor;
-        Host.Frame(); // Start: no point marked yet
-        return marker;
-    }
-
-    DestinationMover Mover()
-    {
-        var d = (DestinationMover)visitor.AddComponent(typeof(DestinationMover));
-        d.FirstPersonController = fpc; d.GUIDestinationDebuger = label;
-        d.DestinationArrow = World.Make("Arrow", null, new Vector3(0, 2, -15), typeof(MeshFilter), typeof(MeshRenderer));
-        d.DestinationArrow.renderer.enabled = false;
-        return d;
+        using var m = InHall();
+        string log = m.Run("mouse 960 300", "press", "release", "wait 13");
+        Assert.Contains("iTween LookTo on FPC", log);
+        Assert.InRange(Visitor.position.z, 11.3f, 11.8f);
+        Assert.Equal(0.1f + 3.064758f, Visitor.position.y, 4);
+        m.Run("mouse 960 540", "press", "release", "wait 10");
+        Assert.InRange(Visitor.position.z, 17.4f, 17.6f); // the far wall is at z = 20
+        Assert.Equal(0, iTween.Count());
     }
 
     [Fact]
-    public void AWaypointUnderTheCursorIsMarkedAndAShortClickTurnsAndGlidesTheVisitorThereUntilANewClick()
+    public void ALongPressDoesNotWalkAndTheRightButtonStopsAWalk()
     {
-        var marker = Marker();
-        Aim(marker.transform.position);
-        Assert.Equal(marker, Waypoint.NextNavigationPoint);
-        Press(0.02f);
-        Assert.Equal(0.5f, marker.transform.localScale.x);
-        Host.Run(2);
-        Aim(marker.transform.position);
-        Press(0.02f);
-        float x = At.x;
-        Host.Run(2);
-        Assert.InRange(x, 1, 5);
-        Assert.Equal(x, At.x);
-        Assert.Equal(1, marker.transform.localScale.x);
-
-        Aim(marker.transform.position);
-        Press(0.02f);
-        Host.Run(10);
-        Assert.Equal(6, At.x, 3);
-        Assert.Equal(0, At.z, 3);
-        Assert.True(fpc.transform.forward.x > 0.1f);
-        Assert.Contains("Visitor displacement done", Host.LogLines);
-        Assert.Equal(1, marker.transform.localScale.x);
-        Host.MoveMouse(512, 760); Host.Frame();
-        Assert.Null(Waypoint.NextNavigationPoint);
+        using var m = InHall();
+        Assert.DoesNotContain("MoveTo", m.Run("mouse 960 300", "press", "wait 0.5", "release", "wait 1"));
+        m.Run("press", "release", "wait 1", "rightclick");
+        float z = Visitor.position.z;
+        m.Run("wait 3");
+        Assert.Equal(z, Visitor.position.z);
+        Assert.InRange(z, 1, 2);
     }
 
     [Fact]
-    public void AShortClickOnTheSurfaceGlidesTheVisitorToThePointOnTheFloor()
+    public void TheMapShowsTheRoomsMarksTheCurrentOneAndTogglesFullScreen()
     {
-        ((ItweenMoveTo)floor.AddComponent(typeof(ItweenMoveTo))).Visitor = visitor;
-        Aim(new Vector3(4, 1, -10));
-        Press(0.02f);
-        Host.Run(4);
-        Assert.Equal(4, At.x, 3);
-        Assert.Equal(-10, At.z, 3);
-        Assert.Equal(4.064758f, At.y, 4);
-        Assert.True(fpc.transform.forward.x > 0.1f);
-        Assert.Contains("# of iteweens 0", Host.LogLines);
+        using var m = InHall();
+        m.Run("click MapButtonSOLO", "wait 0.1");
+        Assert.Equal(10, Host.Screen.IndexOf("Button: FULL SCREEN") - Host.Screen.IndexOf("Button: MUSEUM ENTRANCE"));
+        Assert.Contains("Button: EXIT MUSEUM / QUIT", Host.Screen);
+        Assert.Same(Walk.iconON, Walk.icons[0]);
+        m.Run("click MoreButton", "wait 0.1");
+        Assert.Equal(18, Host.Screen.Count(s => System.Text.RegularExpressions.Regex.IsMatch(s, @"^Button: \d+ ")));
+        m.Run("click _close_", "wait 0.1");
+        Assert.Contains("Button: MapButtonCLOSE", Host.Screen);
+        m.Run("click FULL SCREEN", "wait 1");
+        Assert.Equal((1024, 768, false), (Screen.width, Screen.height, Screen.fullScreen));
+        m.Run("click MapButtonSOLO", "click FULL SCREEN", "wait 1");
+        Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
     }
 
     [Fact]
-    public void AHeldClickWalksTowardThePointAndTheLabelShowsTheTweensAndTheFocus()
+    public void TheMapTeleportsInsideTheRoomShownAndLoadsAnother()
     {
-        var c = (ClickMoveController)visitor.AddComponent(typeof(ClickMoveController));
-        c.FirstPersonController = fpc; c.GUIDestinationDebuger = label;
-        Box("Wall", new Vector3(0, 5, 30), new Vector3(60, 10, 1), "Closed");
-        Aim(new Vector3(3, 1, 0));
-        Host.MouseDown(); Host.Run(1);
-        Assert.Equal("1 ACTIVE TWEEN(S) ----- FOCUS : SONAR", label.guiText.text);
-        Assert.InRange(At.z, -19.5f, -10);
-        Assert.True(At.x > 0.01f && fpc.transform.forward.x > 0.01f);
-        Assert.Equal(4.064758f, At.y, 4);
-        Host.MouseUp(); Host.Frame();
-        Aim(new Vector3(0, 5, 29.5f));
-        Host.MouseDown(); Host.Frame();
-        Assert.EndsWith("FOCUS : DEAD END", label.guiText.text);
+        using var m = InHall();
+        m.Run("mouse 960 300", "press", "release", "wait 13");
+        string log = m.Run("click MapButtonSOLO", "click MUSEUM ENTRANCE", "wait 3");
+        Assert.DoesNotContain("Hall.unity3d", log);
+        Assert.Equal(new Vector3(0, 3.164758f, -5), Visitor.position);
+        log = m.Run("click THEMES & VARIATIONS", "wait 6");
+        Assert.Contains("Pastel.unity3d", log);
+        Assert.Contains("level loaded: Pastel", log);
     }
 
     [Fact]
-    public void TheArrowFollowsThePointAndAShortClickTurnsAndWalksThereUntilAWallIsNear()
+    public void ADoorLoadsItsRoomWithACrossfadeAndEveryRoomIsLeftCleanly()
     {
-        var d = Mover();
-        Box("Wall", new Vector3(0, 5, 10), new Vector3(60, 10, 1), "Closed");
-        Aim(new Vector3(0, 6, 9.5f));
-        Assert.Equal("Closed", label.guiText.text);
-        Aim(new Vector3(3, 1, 8));
-        Assert.Equal("Sonar", label.guiText.text);
-        Assert.True(d.DestinationArrow.renderer.enabled);
-        Assert.True((d.DestinationArrow.transform.forward - new Vector3(3, 0, 23).normalized).magnitude < 1e-3f);
-        Press(0.02f);
-        Host.Run(6);
-        Assert.Contains(Host.LogLines, l => l.StartsWith("HALT"));
-        Assert.InRange(At.z, 6, 7.5f);
-        Assert.True(fpc.transform.forward.x > 0.05f);
-    }
-
-    [Fact]
-    public void AShortClickWalksForTheDistanceOverTheSpeed()
-    {
-        var d = Mover();
-        var to = new Vector3(0, 1, -12);
-        float time = Vector3.Distance(cam.transform.position, to) / d.Speed;
-        Aim(to);
-        Press(0.02f);
-        Host.Run(time / 2);
-        Assert.True(At.z < -13);
-        Host.Run(time / 2);
-        Assert.Equal(-12, At.z, 3);
-    }
-
-    [Fact]
-    public void APressLongerThanAShortClickStartsNoWalk()
-    {
-        var marker = Marker();
-        ((ItweenMoveTo)floor.AddComponent(typeof(ItweenMoveTo))).Visitor = visitor;
-        Mover();
-        Aim(marker.transform.position);
-        Press(0.5f);
-        Aim(new Vector3(0, 1, -12));
-        Press(0.5f);
-        Assert.DoesNotContain(Host.LogLines, l => l.StartsWith("(host) iTween MoveTo"));
-        Assert.Equal(-20, At.z);
-        Press(0.02f);
-        Assert.Equal(2, Host.LogLines.Count(l => l.StartsWith("(host) iTween MoveTo on Visitor")));
-    }
-
-    static void Drag(float dx, float dy, int frames)
-    {
-        Host.MouseDown();
-        for (int i = 0; i < frames; i++) { var m = Input.mousePosition; Host.MoveMouse(m.x + dx, m.y + dy); Host.Frame(); }
-        Host.MouseUp(); Host.Frame();
-    }
-
-    [Fact]
-    public void DraggingTurnsTheViewInEachAxisModeWithThePitchClampedToItsLimits()
-    {
-        var t = new[] { RotationAxes.MouseXAndY, RotationAxes.MouseX, RotationAxes.MouseY }.Select(a =>
+        using var m = InHall();
+        string log = m.Run("press Pastel", "release Pastel", "wait 7");
+        Assert.Contains("MoveTo on Visitor for 5.", log); // about 23 m at four times 1 m/s
+        Assert.Contains("scenes/Pastel.unity3d: ", log);
+        Assert.Contains("level loaded: Pastel", log);
+        Assert.Equal(new Vector3(0, 3.164758f, -5), Visitor.position); // PositionFrom_Hall
+        m.Run("wait 5");
+        var channels = Walk.GetComponent<MuseumController>().AudioChannels;
+        Assert.Equal(("themes", 0.6f), (channels[1].audio.clip.name, channels[1].audio.volume));
+        Assert.False(channels[0].audio.isPlaying);
+        Assert.Equal(0f, channels[0].audio.volume);
+        Assert.DoesNotContain("audios/", m.Run("click MapButtonSOLO", "click MoreButton", "click 3 White", "wait 6")); // same sound
+        // Leaving each room sends to its objects (SendQuitToScene) before the next level loads.
+        foreach (var (button, level) in new[] { ("VERY MELDEVEX", "Very"), ("CREATING COUTURE", "VG_GG"), ("MUSES & FRIENDS", "Friends"),
+                                                ("EXHIBITIONS & EVENTS", "Events"), ("MAISON MELDEVEX", "Company"), ("MUSEUM ENTRANCE", "Hall") })
         {
-            var look = (JS_MouseLook_WhenMouseDown)World.Make(a.ToString()).AddComponent(typeof(JS_MouseLook_WhenMouseDown));
-            look.axes = a;
-            return look.transform;
-        }).ToArray();
-        float Signed(float a) => a > 180 ? a - 360 : a;
-        float Yaw(int i) => Signed(t[i].localEulerAngles.y);
-        float Pitch(int i) => Signed(t[i].localEulerAngles.x);
+            Assert.Contains("level loaded: " + level, m.Run("click " + button, "wait 6"));
+            Assert.Equal(level == "Very" ? 20 : 100, Camera.main.farClipPlane);
+        }
+    }
 
-        Drag(2, 100, 10);
-        Assert.Equal(30, Yaw(0), 2);
-        Assert.Equal(-60, Pitch(0), 2);
-        Assert.InRange(Yaw(1), 1, 10);
-        Assert.Equal(0, Pitch(1), 2);
-        Assert.Equal(0, Yaw(2), 2);
-        Assert.Equal(-60, Pitch(2), 2);
-        Drag(0, -100, 20);
-        Assert.Equal(30, Yaw(0), 2);
-        Assert.Equal(60, Pitch(0), 2);
-        Assert.Equal(60, Pitch(2), 2);
+    [Fact]
+    public void AFailedBundlePrintsItsLineAndReturnsToTheRoomBefore()
+    {
+        using var m = new TestMuseum(start: false);
+        string config = Path.Combine(m.DataPath, "XML", "config.xml");
+        File.WriteAllText(config, File.ReadAllText(config).Replace("\"Pastel.unity3d\"", "\"gone/Pastel.unity3d\""));
+        m.Start();
+        string log = m.Run("wait 20", "click _close_", "click MapButtonSOLO", "click THEMES & VARIATIONS", "wait 6");
+        Assert.Contains("SCENE download failed. (Incorrect link?) http://127.0.0.1:" + m.Port + "/scenes/gone/Pastel.unity3d", log);
+        Assert.EndsWith("level loaded: Hall", Host.LogLines.Last(l => l.Contains("level loaded")));
+        Assert.False(MuseumController.SceneLoading);
+    }
+
+    [Fact]
+    public void APictureShowsItsBarWithTheCutThumbnailAndOpensItsCard()
+    {
+        using var m = InHall();
+        string log = m.Run("press 1101", "release 1101", "wait 6");
+        Assert.Contains("MoveTo on Visitor for 5.", log);
+        Assert.Contains("Label: Evening gown in silk faille", Host.Screen);
+        var thumb = (Texture2D)Field("vignette");
+        Assert.Equal((8, 8), (thumb.width, thumb.height)); // UVs 0 and 3 take the left half of 16x8
+        Assert.Equal(2f / 3, (float)Field("VignetteRatio"), 3);
+        m.Run("press", "release", "wait 0.3");
+        Assert.False(Walk.BottomBarVisible);
+        Assert.Equal((float)Screen.height, ((Rect)Field("BottomBarRect")).y);
+        m.Run("press 1101", "release 1101", "wait 2");
+        Assert.Contains("getfiche.php?ref=1101&relatedkey=ean", m.Run("click MoreButton", "wait 1"));
+    }
+
+    [Fact]
+    public void AModelCountsWhereItsTexelIsNotTransparent()
+    {
+        using var m = InHall();
+        var model = GameObject.Find("1102").transform.position;
+        m.Run(Mouse(model + new Vector3(-0.5f, 0, 0)), "wait 0.1");
+        Assert.Equal(new Vector3(0, -100, 1000), Walk.MyArrow.transform.position);
+        string log = m.Run("press", "release", "wait 10");
+        Assert.Contains("MoveTo on Visitor for 9.", log); // a plain walk, at 1 m/s
+        Assert.False(Walk.BottomBarVisible);
+        m.Run(Mouse(model + new Vector3(0.5f, 0, 0)), "wait 0.1");
+        Assert.Equal(model + new Vector3(0, 2.1f, 0), Walk.MyArrow.transform.position);
+        m.Run("press", "release", "wait 2");
+        Assert.Contains("Label: Meldevex Bratavan in his studio", Host.Screen);
+    }
+
+    [Fact]
+    public void APhotoRoomOffersAFrontViewAndDirectAccessOpensTheCardAtOnce()
+    {
+        using var m = InHall();
+        m.Run("click MapButtonSOLO", "click MoreButton", "click 14 Photographers", "wait 6", "click MapButtonCLOSE", "press 2301", "release 2301", "wait 6");
+        m.Run("click FrontviewButton", "wait 3");
+        Assert.Equal(-4f, Visitor.position.x, 2);
+        Assert.Equal(16.95f, Visitor.position.z, 2); // 3 m before the picture
+        Assert.Contains("Label: Drametra Obrolor in the red cocktail dress", Host.Screen);
+        Assert.Contains("getfiche.php?ref=2301&relatedkey=photographe", m.Run("click MoreButton", "wait 1"));
+        m.Run("click _close_", "wait 1", "key space", "click Direct Access to DATA Card", "click _close_");
+        Assert.Contains("getfiche.php?ref=2301&", m.Run("press 2301", "release 2301", "wait 3"));
+    }
+
+    [Fact]
+    public void TheLibraryDoorLeadsToTheLibraryAndTheMapLeadsBack()
+    {
+        using var m = InHall();
+        var camera = Walk.StandardCamera;
+        string log = m.Run("press Mediatheque", "release Mediatheque", "wait 10");
+        Assert.Contains("level loaded: mediatheque", log);
+        Assert.Contains("AudioTo on AudioChannel1", log);
+        Assert.True(MuseumController.MediathequeActive);
+        Assert.False(camera.enabled);
+        log = m.Run("click MapButtonSOLO", "click MUSEUM ENTRANCE", "wait 6");
+        Assert.Contains("level loaded: Hall", log);
+        Assert.Contains("AudioChannel2 plays hall", log);
+        Assert.Same(camera, Camera.main);
+        Assert.Equal(100, camera.farClipPlane);
+        Assert.True(((Behaviour)camera.GetComponent("JS_MouseLook_WhenMouseDown")).enabled);
     }
 }
