@@ -103,7 +103,7 @@ namespace MuseumHost
         static GUISkin Skin(string name) => new GUISkin
         {
             name = name,
-            customStyles = Enumerable.Range(0, 6).Select(i => new GUIStyle { name = name + "_style" + i }).ToArray()
+            customStyles = new[] { "Panel", "CloseButton", "Title", "Copyright", "Information", "TextLoader" }.Select(n => new GUIStyle { name = n }).ToArray()
         };
 
         /// <summary>Gives the unset styles, skins and textures a script shows their placeholders,
