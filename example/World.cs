@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -43,8 +44,7 @@ namespace MuseumHost
         {
             Settings = o;
             Host.Reset();
-            // A new run starts the scripts' shared (static) state afresh, as a new process would.
-            foreach (var t in typeof(MuseumController).Assembly.GetTypes()) t.TypeInitializer?.Invoke(null, null);
+            ResetScripts();
             Application.dataPath = o.DataPath;
             Directory.CreateDirectory(o.State);
             PlayerPrefs.FilePath = Path.Combine(o.State, "PlayerPrefs.txt");
@@ -62,6 +62,18 @@ namespace MuseumHost
             }
             server = new MuseumServer.LibraryServer(o.Medias, port);
             Host.LevelBuilder = BuildLevel;
+        }
+
+        /// <summary>Starts the scripts' shared (static) state afresh, as a new process would: every static
+        /// field back to its default, then the type initializer called directly (the runtime runs it once only).</summary>
+        public static void ResetScripts()
+        {
+            foreach (var t in typeof(MuseumController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (t.TypeInitializer != null) unsafe { ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
+            }
         }
 
         public static World Start(Options o)

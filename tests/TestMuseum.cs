@@ -31,13 +31,15 @@ public sealed class TestMuseum : IDisposable
     public readonly int Port;
     public string DataPath => Path.Combine(Dir, "data");
     public string State => Path.Combine(Dir, "state");
+    /// <summary>The medias root the server serves (a test may point it at its own copy).</summary>
+    public string Medias = Path.Combine(Root, "medias");
 
     /// <summary>Starts (or restarts) the museum as the start program does.</summary>
     public World Start()
     {
         World?.Dispose();
         Host.Output = Output.WriteLine;
-        World = World.Start(new World.Options { DataPath = DataPath, Medias = Path.Combine(Root, "medias"), State = State });
+        World = World.Start(new World.Options { DataPath = DataPath, Medias = Medias, State = State });
         return World;
     }
 
@@ -66,7 +68,7 @@ public sealed class TestMuseum : IDisposable
         return d?.FullName ?? throw new InvalidOperationException("project root not found");
     }
 
-    static void Copy(string from, string to)
+    public static void Copy(string from, string to)
     {
         Directory.CreateDirectory(to);
         foreach (var f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));

@@ -398,7 +398,8 @@ namespace UnityEngine
         public static bool lockCursor;
         /// <summary>The monitor's modes, smallest first; the host may set them.</summary>
         public static Resolution[] resolutions = Modes();
-        public static Resolution currentResolution => resolutions[resolutions.Length - 1];
+        /// <summary>Full screen: the mode set; windowed: the desktop's (the largest mode).</summary>
+        public static Resolution currentResolution => fullScreen ? new Resolution { width = width, height = height, refreshRate = 60 } : resolutions[resolutions.Length - 1];
         static Resolution[] Modes() => new[] { (800, 600), (1024, 768), (1280, 1024), (1920, 1080) }.Select(m => new Resolution { width = m.Item1, height = m.Item2, refreshRate = 60 }).ToArray();
         internal static void Reset() { width = 1024; height = 768; fullScreen = false; showCursor = true; lockCursor = false; resolutions = Modes(); }
         public static void SetResolution(int w, int h, bool full)
