@@ -173,9 +173,9 @@ public class MuseumSceneController : MonoBehaviour
         OneClickAndGo_script = gameObject.GetComponent("OneClickAndGo");
        
         ReadPrefs();
-        // The delay lets Screen.width and height reflect the resolution set in ReadPrefs before
-        // the panel rect is recomputed.
-        Invoke("RefreshToNewResolution",0.5f);
+        // The panel rect is computed now, before the fade to black: a later refresh runs
+        // OneClickAndGo's StopTweens, which would stop that fade.
+        RefreshToNewResolution();
         ConfigFileURL = "file://" + Application.dataPath + "/" + ConfigFileURL;
         var www = new WWW(ConfigFileURL);
         yield return www;

@@ -27,8 +27,8 @@ void Start()
 	}
 	// Components are found by type name and held as object, so their fields are reached only
 	// through GetMember and SetMember.
-	MouseLookX_script=MouseLookX_Gameobject.GetComponent("MouseLook");
-	MouseLookY_script=MouseLookY_Gameobject.GetComponent("MouseLook");
+	MouseLookX_script=MouseLookX_Gameobject.GetComponent("JS_MouseLook_WhenMouseDown");
+	MouseLookY_script=MouseLookY_Gameobject.GetComponent("JS_MouseLook_WhenMouseDown");
 	OneClickAndGo_script=this.gameObject.GetComponent("OneClickAndGo");
 }
 
