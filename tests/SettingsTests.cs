@@ -26,8 +26,8 @@ public class SettingsTests
         Assert.Equal(4f, Look("ToKeep/Visitor/FPC/Main Camera").sensitivityY);
         Assert.True(MuseumController.HighQuality && MuseumController.DirectAccesstoDataCard);
 
-        // Opening sets SceneLoading (OpenFloatingPanel), so only the close button closes it.
-        m.Run("key space", "click _close_");
+        // Opening sets SceneLoading (OpenFloatingPanel); space closes it all the same.
+        m.Run("key space");
         Assert.False(MuseumController.ViewSettings || MuseumController.SceneLoading);
     }
 

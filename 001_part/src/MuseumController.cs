@@ -241,9 +241,9 @@ public class MuseumController : MonoBehaviour
 
     public virtual void Update()
     {
-        // Space toggles the panel except in the Mediatheque or while a scene is loading. Closing
-        // the panel saves prefs.
-        if (UnityEngine.Input.GetKeyDown("space") && SceneName != "Mediatheque" && SceneLoading != true)
+        // Space toggles the panel except in the Mediatheque or while a scene is loading (the open
+        // panel sets SceneLoading itself, so space still closes it). Closing the panel saves prefs.
+        if (UnityEngine.Input.GetKeyDown("space") && SceneName != "Mediatheque" && (SceneLoading != true || ViewSettings))
         {
             gameObject.SendMessage("StopTweens");
             ViewSettings = !ViewSettings;
