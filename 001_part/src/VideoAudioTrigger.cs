@@ -66,17 +66,17 @@ public class VideoAudioTrigger  : MonoBehaviour {
 
 	IEnumerator LoadVideo(){
 		
+		string FullUrl;
 		if (MuseumController.HighQuality) {
-			// The folder prefix is written back into VideoUrl, so each new load prefixes it again.
-			VideoUrl=MuseumController.mediasfolder+"videos_hq/"+VideoUrl;
+			FullUrl=MuseumController.mediasfolder+"videos_hq/"+VideoUrl;
 		}else{
-			VideoUrl=VideoUrl=MuseumController.mediasfolder+"videos/"+VideoUrl;
+			FullUrl=MuseumController.mediasfolder+"videos/"+VideoUrl;
 		}
 		
 		 
 		VideoEnabled=true;
 			
-        www=new WWW(VideoUrl);
+        www=new WWW(FullUrl);
 		movieTexture=www.movie;
 		while (!movieTexture.isReadyToPlay) yield return null;
 		Visitor.SendMessage("AudioFadeOUT");

@@ -55,17 +55,17 @@ public class VideoTrigger : MonoBehaviour {
 
 	IEnumerator LoadVideo(){
 		
+		string FullUrl;
 		if (MuseumController.HighQuality) {
-			// The folder prefix is written back into VideoUrl, so a second load prefixes it twice.
-			VideoUrl=MuseumController.mediasfolder+"videos_hq/"+VideoUrl;
+			FullUrl=MuseumController.mediasfolder+"videos_hq/"+VideoUrl;
 		}else{
-			VideoUrl=MuseumController.mediasfolder+"videos/"+VideoUrl;
+			FullUrl=MuseumController.mediasfolder+"videos/"+VideoUrl;
 		}
 		
 		 
 		VideoEnabled=true;
 			
-        www=new WWW(VideoUrl);
+        www=new WWW(FullUrl);
 		movieTexture=www.movie;
 		while (!movieTexture.isReadyToPlay) yield return null;
 		VideoFaceSupport.renderer.material.mainTexture = movieTexture;
