@@ -140,7 +140,7 @@ public class RoomTests
         foreach (var (slot, file) in new[] { (11.5f, "event12"), (0.5f, "event01") })
         {
             float u = ((slot / 12 - c) % 1 + 1) % 1;
-            var p = Camera.main.WorldToScreenPoint(strip.transform.position + new Vector3(6 * u - 3, 0, -0.05f));
+            var p = Camera.main.WorldToScreenPoint(strip.transform.position + new Vector3((u - 0.5f) * strip.transform.localScale.x, 0, -0.05f));
             string log = m.Run("mouse " + (int)p.x + " " + (int)p.y, "press", "release");
             Assert.Contains("videos/" + file + ".ogv: ", log);
             Assert.Contains("LookTo on FPC for 3 s", log);
