@@ -18,7 +18,8 @@ namespace MuseumHost
 
         /// <summary>A room: a box of walls 40 m wide on the occlusion layer; on the far wall (z = 20) doors to
         /// the rooms before and after it in the config (and the library, in the Hall) and its picture; a
-        /// model standing on the right where it has one; the objects the scripts send to when the visitor leaves.</summary>
+        /// model standing on the right where it has one (the objects the scripts send to when the visitor
+        /// leaves are RoomScripts').</summary>
         public static void Build(World world, string level)
         {
             if (level == "mediatheque") { LibraryVisitor(); return; }
@@ -46,24 +47,6 @@ namespace MuseumHost
                 for (int x = 0; x < 4; x++) for (int y = 0; y < 8; y++) cut.SetPixel(x, y, new Color(0, 0, 0, 0));
                 cut.Apply();
                 Artwork(ids[2], "Model", new Vector3(6, 2.1f, 8), 2, 4, cut, 1);
-            }
-            switch (level)
-            {
-                case "Very": for (int z = 1; z < 12; z++) World.Make("ZONE " + z, null, new Vector3(-18 + 3 * z, 0.1f, 0)); break;
-                case "VG_GG":
-                    var remoters = World.Make("VideoRemoters");
-                    World.Make("video1_trigger", remoters.transform, new Vector3(-10, 0.1f, 10));
-                    World.Make("video2_trigger", remoters.transform, new Vector3(10, 0.1f, 10));
-                    break;
-                case "Friends":
-                    for (int k = 0; k < 4; k++)
-                    {
-                        var vignette = World.Make("VignetteCelebrites" + "ABCD"[k], null, new Vector3(-15 + 6 * k, 2, 19));
-                        World.Make("videoTrigger", vignette.transform, new Vector3(-15 + 6 * k, 0.1f, 15));
-                    }
-                    break;
-                case "Events": World.Make("VideoScreen", null, new Vector3(-19.9f, 3, 0)); break;
-                case "Company": World.Make("VideoScreen", World.Make("Video").transform, new Vector3(-19.9f, 3, 0)); break;
             }
         }
 

@@ -280,7 +280,7 @@ namespace UnityEngine
             switch (c.waitFor)
             {
                 case WaitForSeconds _: return Time.time >= c.waitUntil - 1e-4f;
-                case WWW w: return w.isDone;
+                case WWW w: return w.isDone && Time.frameCount > c.waitFrame;
                 case Coroutine other: return other.done;
                 default: return Time.frameCount > c.waitFrame;
             }
