@@ -26,18 +26,12 @@ namespace MuseumHost
             string[] rooms = world.RoomNames.Where(r => r != "Intro" && r != "Mediatheque").ToArray();
             int i = Array.IndexOf(rooms, level);
             if (i < 0) return;
-            // The map also names arrivals from the Hall's second and third doors.
-            foreach (var from in new[] { "Hall2", "Hall3" })
-            {
-                World.Make("PositionFrom_" + from, null, new Vector3(0, 3.064758f, -5));
-                World.Make("PositionFrom_" + from, GameObject.Find("visitor_positions").transform, new Vector3(0, 3.064758f, -5));
-            }
             foreach (var (c, s) in new[] { (new Vector3(0, 4, 20.2f), new Vector3(40, 8, 0.4f)), (new Vector3(0, 4, -20.2f), new Vector3(40, 8, 0.4f)),
                                            (new Vector3(20.2f, 4, 0), new Vector3(0.4f, 8, 40)), (new Vector3(-20.2f, 4, 0), new Vector3(0.4f, 8, 40)) })
-                Box("Wall", c, s).layer = World.OcclusionLayer;
-            Box(rooms[(i + rooms.Length - 1) % rooms.Length], new Vector3(-12, 2.6f, 19.85f), new Vector3(3, 5, 0.3f)).tag = "Door";
-            Box(rooms[(i + 1) % rooms.Length], new Vector3(12, 2.6f, 19.85f), new Vector3(3, 5, 0.3f)).tag = "Door";
-            if (level == "Hall") Box("Mediatheque", new Vector3(4, 2.6f, 19.85f), new Vector3(3, 5, 0.3f)).tag = "Door";
+                World.Box("Wall", c, s).layer = World.OcclusionLayer;
+            World.Box(rooms[(i + rooms.Length - 1) % rooms.Length], new Vector3(-12, 2.6f, 19.85f), new Vector3(3, 5, 0.3f)).tag = "Door";
+            World.Box(rooms[(i + 1) % rooms.Length], new Vector3(12, 2.6f, 19.85f), new Vector3(3, 5, 0.3f)).tag = "Door";
+            if (level == "Hall") World.Box("Mediatheque", new Vector3(4, 2.6f, 19.85f), new Vector3(3, 5, 0.3f)).tag = "Door";
             string[] ids = Artworks.Select(a => a.Split(' ')).FirstOrDefault(a => a[0] == level) ?? new[] { level };
             if (ids.Length > 1) Artwork(ids[1], "Picture", new Vector3(-4, 3.1f, 19.95f), 2, 3, World.Blank(ids[1], 16, 8), 0.5f);
             if (ids.Length > 2)
@@ -48,13 +42,6 @@ namespace MuseumHost
                 cut.Apply();
                 Artwork(ids[2], "Model", new Vector3(6, 2.1f, 8), 2, 4, cut, 1);
             }
-        }
-
-        static GameObject Box(string name, Vector3 centre, Vector3 size)
-        {
-            var g = World.Make(name, null, centre, typeof(BoxCollider));
-            ((BoxCollider)g.collider).size = size;
-            return g;
         }
 
         /// <summary>A flat artwork facing the visitor (-z) on the zoomable layer, w by h metres, whose

@@ -188,7 +188,8 @@ namespace MuseumHost
             Make("DownStairsPosition", null, new Vector3(0, -6, -10));
             Floor(level + "_Floor", Vector3.zero, new Vector3(60, 0.2f, 60));
             var positions = Make("visitor_positions");
-            foreach (var room in RoomNames)
+            // The map also names arrivals from the Hall's second and third doors.
+            foreach (var room in RoomNames.Concat(new[] { "Hall2", "Hall3" }))
             {
                 Make("PositionFrom_" + room, null, new Vector3(0, 3.064758f, -5));
                 Make("PositionFrom_" + room, positions.transform, new Vector3(0, 3.064758f, -5));
@@ -198,11 +199,18 @@ namespace MuseumHost
             RoomScripts.Build(this, level);
         }
 
-        /// <summary>A floor on the ground layer: a box the walk's rays land on.</summary>
-        public static GameObject Floor(string name, Vector3 centre, Vector3 size)
+        /// <summary>An object with a box collider of that size.</summary>
+        public static GameObject Box(string name, Vector3 centre, Vector3 size)
         {
             var g = Make(name, null, centre, typeof(BoxCollider));
             ((BoxCollider)g.collider).size = size;
+            return g;
+        }
+
+        /// <summary>A floor on the ground layer: a box the walk's rays land on.</summary>
+        public static GameObject Floor(string name, Vector3 centre, Vector3 size)
+        {
+            var g = Box(name, centre, size);
             g.layer = GroundLayer;
             return g;
         }

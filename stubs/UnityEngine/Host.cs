@@ -302,7 +302,7 @@ namespace UnityEngine
             {
                 invokes.Remove(i);
                 if (i.repeat >= 0) invokes.Add((i.owner, i.method, i.at + Math.Max(i.repeat, FrameTime), i.repeat));
-                if (!i.owner.destroyed && Invoke(i.owner, i.method, null) is IEnumerator e) StartCoroutine(i.owner, e, i.method);
+                if (!i.owner.destroyed) Message(i.owner, i.method, null);
             }
         }
     }

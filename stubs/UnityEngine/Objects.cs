@@ -103,7 +103,7 @@ namespace UnityEngine
             if (c is MonoBehaviour m) { if (active) Host.Awake(m); Host.scripts.Add(m); }
             if (c is Behaviour b && active) Host.Call(b, "OnEnable");
             // A new box fits the renderer's own box (a text's included).
-            if (c is BoxCollider box && renderer != null) (box.center, box.size) = (renderer.LocalBounds.center, renderer.LocalBounds.size);
+            if (c is BoxCollider box && renderer != null) { var fit = renderer.LocalBounds; (box.center, box.size) = (fit.center, fit.size); }
             return c;
         }
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
