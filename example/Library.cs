@@ -1,5 +1,6 @@
 // The host's part: what the library level's scene file holds. The wall camera rig looks along z
-// at the photo wall (rows from y 10.2 up) and, below the separator, at the menus.
+// at the photo wall (rows from y 10.2 up) and, below the separator, at the menus, which stay
+// within its view at every resolution the settings panel offers (5:4 the narrowest).
 using System;
 using UnityEngine;
 
@@ -24,7 +25,7 @@ namespace MuseumHost
             wall.prefabV = Slide("Slide V");
             wall.wallCamera = wallCamera.camera;
             World.Make("Wall Test Buttons", null, Vector3.zero, typeof(testButton));
-            World.Make("Tooltip", null, new Vector3(-4.4f, 9.5f, 0), typeof(MeshRenderer), typeof(TextMesh));
+            World.Make("Tooltip", null, new Vector3(-4f, 9.5f, 0), typeof(MeshRenderer), typeof(TextMesh));
             World.Make("NbResults", null, new Vector3(3, 9.5f, 0), typeof(MeshRenderer), typeof(TextMesh));
             World.Make("SeparateurHoriz", null, new Vector3(0, 9.6f, 0), typeof(MeshRenderer)).tag = "UIDeco";
 
@@ -36,8 +37,8 @@ namespace MuseumHost
             menus.subCatTextModel = Model("SubCat Text", typeof(SubCatButton));
             menus.subCatTextModel.tag = "SubCat";
             menus.keywordTextModel = Model("Keyword Text", typeof(KeywordButton));
-            menus.parentCats = World.Make("Cats", ui.transform, new Vector3(-4.4f, 9.2f, 0));
-            menus.parentSubCats = World.Make("SubCats", ui.transform, new Vector3(-4.4f, 8.9f, 0));
+            menus.parentCats = World.Make("Cats", ui.transform, new Vector3(-4f, 9.2f, 0));
+            menus.parentSubCats = World.Make("SubCats", ui.transform, new Vector3(-4f, 8.9f, 0));
             menus.parentFilters = World.Make("Filters", ui.transform, new Vector3(3.2f, 9.1f, 0));
             menus.parentKeywords = World.Make("ParentsKeywords", null, new Vector3(-1.5f, 8.9f, -0.01f));
             menus.prevPageKeywordsButton = PageButton("Previous Keywords", -1, new Vector3(1.9f, 7.85f, 0), menus);

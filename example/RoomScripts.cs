@@ -15,7 +15,8 @@ namespace MuseumHost
                 case "Very":
                     for (int i = 1; i <= 11; i++)
                     {
-                        var zone = Get("ZONE " + i, new Vector3(5 * i - 30, 2, 5), typeof(Distance_detection));
+                        // Inside the walls (x ±20).
+                        var zone = Get("ZONE " + i, new Vector3(3.5f * i - 21, 2, 5), typeof(Distance_detection));
                         var d = zone.GetComponent<Distance_detection>();
                         d.BundleToLoad = "VeryZone" + i;
                         d.DistanceOfLoading = 3;

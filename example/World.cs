@@ -52,14 +52,18 @@ namespace MuseumHost
             RoomNames = new[] { "Intro", "Mediatheque" };
             int port = 8642;
             string config = Path.Combine(o.DataPath, "XML", "config.xml");
+            // What the config cannot give (unreadable, or a url without a port) keeps these defaults;
+            // what the scripts make of that config is theirs.
             if (File.Exists(config))
-            {
-                var xml = new XmlDocument();
-                xml.Load(config);
-                var medias = xml.GetElementsByTagName("mediasfolder").Item(0)?.Attributes["url"]?.Value;
-                if (Uri.TryCreate(medias, UriKind.Absolute, out var uri)) port = uri.Port;
-                RoomNames = RoomNames.Concat(xml.SelectNodes("//*[@url and @sound]").Cast<XmlElement>().Select(e => e.Name)).ToArray();
-            }
+                try
+                {
+                    var xml = new XmlDocument();
+                    xml.Load(config);
+                    var medias = xml.GetElementsByTagName("mediasfolder").Item(0)?.Attributes["url"]?.Value;
+                    if (Uri.TryCreate(medias, UriKind.Absolute, out var uri) && !uri.IsDefaultPort) port = uri.Port;
+                    RoomNames = RoomNames.Concat(xml.SelectNodes("//*[@url and @sound]").Cast<XmlElement>().Select(e => e.Name)).ToArray();
+                }
+                catch (XmlException e) { Debug.Log("(host) config not read, port " + port + ": " + e.Message); }
             server = new MuseumServer.LibraryServer(o.Medias, port);
             Host.LevelBuilder = BuildLevel;
         }
@@ -148,7 +152,8 @@ namespace MuseumHost
             fader.guiTexture.color = Color.black;
             var title = Make("MeldevexTitle", toKeep.transform, Vector3.zero, typeof(GUITexture));
             title.guiTexture.texture = Blank("MeldevexTitle");
-            var newVersion = Make("GetNewVersionText", toKeep.transform, Vector3.zero, typeof(GUIText));
+            // Shown by MuseumController.Start when the config's release is another; a click opens the update page.
+            var newVersion = Make("GetNewVersionText", toKeep.transform, new Vector3(0.05f, 0.1f, 1), typeof(GUIText), typeof(GetNewVersion));
             newVersion.guiText.text = "A new version is available";
             newVersion.active = false;
             var arrow = Make("Arrow", toKeep.transform, new Vector3(0, -100, 1000), typeof(MeshFilter), typeof(MeshRenderer));

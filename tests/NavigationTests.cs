@@ -100,16 +100,24 @@ public class NavigationTests
     }
 
     [Fact]
-    public void AFailedBundlePrintsItsLineAndReturnsToTheRoomBefore()
+    public void AFailedBundleReturnsToTheRoomLeftAndCanBeAskedForAgain()
     {
         using var m = new TestMuseum(start: false);
         string config = Path.Combine(m.DataPath, "XML", "config.xml");
-        File.WriteAllText(config, File.ReadAllText(config).Replace("\"Pastel.unity3d\"", "\"gone/Pastel.unity3d\""));
+        File.WriteAllText(config, File.ReadAllText(config).Replace("\"Company.unity3d\"", "\"gone/Company.unity3d\"").Replace("\"Black.unity3d\"", "\"gone/Black.unity3d\""));
         m.Start();
-        string log = m.Run("wait 20", "click _close_", "click MapButtonSOLO", "click THEMES & VARIATIONS", "wait 6");
-        Assert.Contains("SCENE download failed. (Incorrect link?) http://127.0.0.1:" + m.Port + "/scenes/gone/Pastel.unity3d", log);
-        Assert.EndsWith("level loaded: Hall", Host.LogLines.Last(l => l.Contains("level loaded")));
-        Assert.False(MuseumController.SceneLoading);
+        m.Run("wait 20", "click _close_");
+        // Twice each: by the door (the room left is reloaded), then by the map (its entry names an arrival marker).
+        foreach (var (go, bundle) in new[] { (new[] { "press Company", "release Company", "wait 16" }, "Company"), (new[] { "click MapButtonSOLO", "click MoreButton", "click 5 Black", "wait 6", "click MapButtonCLOSE" }, "Black") })
+            for (int i = 0; i < 2; i++)
+            {
+                string log = m.Run(go);
+                Assert.Contains("SCENE download failed. (Incorrect link?) http://127.0.0.1:" + m.Port + "/scenes/gone/" + bundle + ".unity3d", log);
+                Assert.EndsWith("level loaded: Hall", Host.LogLines.Last(l => l.Contains("level loaded")));
+                Assert.False(MuseumController.SceneLoading);
+                Assert.Equal(0f, GameObject.Find("ToKeep/FadeInOut").guiTexture.color.a);
+                Assert.Contains("Button: MapButtonSOLO", Host.Screen);
+            }
     }
 
     [Fact]

@@ -27,12 +27,30 @@ public class StartUpTests
     }
 
     [Fact]
-    public void WithoutTheConfigFileTheStartPrintsItsFailureLine()
+    public void ANewReleaseShowsTheNoticeWhoseClickOpensTheUpdatePageAndQuits()
     {
         using var m = new TestMuseum(start: false);
-        File.Delete(Path.Combine(m.DataPath, "XML", "config.xml"));
+        string config = Path.Combine(m.DataPath, "XML", "config.xml");
+        File.WriteAllText(config, File.ReadAllText(config).Replace("release=\"2.0\"", "release=\"2.1\""));
+        m.Start();
+        m.Run("wait 20");
+        Assert.Contains("GUIText: A new version is available", Host.Screen);
+        Assert.Contains("(host) OpenURL http://updates.example/maj.php", m.Run("press GetNewVersionText", "release GetNewVersionText"));
+        Assert.True(Host.QuitRequested);
+    }
+
+    [Fact]
+    public void WithoutTheConfigFileOrWithABrokenOneTheStartGoesOnAndTheScriptsReact()
+    {
+        using var m = new TestMuseum(start: false);
+        string config = Path.Combine(m.DataPath, "XML", "config.xml");
+        File.Delete(config);
         m.Start();
         Assert.Contains("XML CONFIG download failed.", m.Run("wait 3"));
         Assert.DoesNotContain("level loaded", m.Log);
+
+        File.WriteAllText(config, "<config><application release=\"2.0");
+        m.Start();
+        Assert.Contains("XmlException", m.Run("wait 3"));
     }
 }

@@ -11,7 +11,7 @@ public class ToolsTests : IDisposable
     public void Dispose() => Host.Reset();
 
     [Fact]
-    public void TheToolsShowTheirWindowsTogglesAndTheHallsEntryAndTheUpdateButtonOpensThePageAndQuits()
+    public void TheToolsShowTheirWindowsTogglesAndTheHallsEntry()
     {
         Application.dataPath = Path.Combine(TestMuseum.Root, "Museum_Data");
         var cam = World.Make("Main Camera", null, default, typeof(Camera));
@@ -26,14 +26,13 @@ public class ToolsTests : IDisposable
         var text = World.Make("TextCam", null, default, typeof(Camera));
         var wall = World.Make("WallCam", null, default, typeof(Camera));
         ((bp)wall.AddComponent(typeof(bp))).InterfaceTextTransform = text;
-        var update = World.Make("GetNewVersion", null, new Vector3(0, 0, 5), typeof(BoxCollider), typeof(GetNewVersion));
 
         Host.Run(0.1f);
         Assert.Contains("URL=Hall.unity3d SOUND=hall.ogg", Host.LogLines);
         Assert.Equal(CameraClearFlags.SolidColor, cam.camera.clearFlags);
         Assert.Equal(4000, inset.guiTexture.pixelInset.width);
         Assert.Contains("Window: DETECT LEAKS", Host.Screen);
-        Assert.Contains("Label: GameObjects 8", Host.Screen);
+        Assert.Contains("Label: GameObjects 7", Host.Screen);
         Assert.Contains("Label: WallCAM DEPTH=0 Flg=Skybox", Host.Screen);
         Assert.Contains("Label: MainCAM NAME=Main Camera", Host.Screen);
 
@@ -49,11 +48,6 @@ public class ToolsTests : IDisposable
         Host.KeyDown("f"); Host.KeyUp("f"); Host.Run(0.04f);
         Assert.False(debug.active);
         Assert.DoesNotContain(Host.Screen, l => l.StartsWith("GUIText:"));
-
-        Host.PointAt(update);
-        Host.MouseDown(); Host.MouseUp(); Host.Run(1);
-        Assert.Contains("(host) OpenURL http://updates.example/maj.php", Host.LogLines);
-        Assert.True(Host.QuitRequested);
     }
 
     [Fact]

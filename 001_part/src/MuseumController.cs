@@ -588,7 +588,8 @@ public class MuseumController : MonoBehaviour
         else
             ComeForm = (string)RuntimeServices.Coerce(RuntimeServices.GetSlice(NextScene, string.Empty, new object[]{1}), typeof(string));
         // This is updated only after SendQuitToScene and the ComeForm choice, both of which need
-        // the old name.
+        // the old name. The room left is kept for a failed download to return to.
+        string sceneLeft = LastSceneName;
         LastSceneName = SceneName;
         // The previous bundle is released before the next one is fetched.
         UnloadLastBundle();
@@ -619,11 +620,11 @@ public class MuseumController : MonoBehaviour
             SceneLoading = false;
             gameObject.SendMessage("StopTweens");
             yield return null;
-            // ComeForm now holds the failed scene's name, and the level being returned to is the
-            // one the visitor came from.
-            string returnTo = ComeForm;
+            // The visitor goes back to the room left, standing at the failed room's door (ComeForm),
+            // and the names are set back so that room can be asked for again.
             ComeForm = SceneName;
-            UnityEngine.Application.LoadLevel(returnTo);
+            SceneName = LastSceneName = sceneLeft;
+            UnityEngine.Application.LoadLevel(sceneLeft);
         }
         if (UnityEngine.Application.isEditor)
         {

@@ -68,9 +68,11 @@ namespace UnityEngine
         /// <summary>The next text field drawn returns this text once.</summary>
         public static void Type(string text) => typed = text;
 
-        /// <summary>Moves the mouse to where the object's centre shows through the main camera.</summary>
+        /// <summary>Moves the mouse to where the object's centre shows through the main camera (a GUI
+        /// element's: on the screen).</summary>
         public static bool PointAt(GameObject go)
         {
+            if (go.GetComponent<GUIElement>() is GUIElement e) { Rect r = e.GetScreenRect(); MoveMouse(r.x + r.width / 2, r.y + r.height / 2); return e.Shown; }
             Vector3 centre = go.collider != null ? go.collider.bounds.center : go.renderer != null ? go.renderer.bounds.center : go.transform.position;
             if (Camera.main == null) return false;
             Vector3 s = Camera.main.WorldToScreenPoint(centre);
@@ -139,9 +141,10 @@ namespace UnityEngine
 
         static void MouseEvents()
         {
-            GameObject hit = null;
+            // A shown GUI element under the mouse takes the events before the colliders.
+            GameObject hit = GUIElement.At(Input.mousePosition)?.gameObject;
             Camera cam = Camera.main;
-            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit h, float.PositiveInfinity, Physics.DefaultRaycastLayers))
+            if (hit == null && cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit h, float.PositiveInfinity, Physics.DefaultRaycastLayers))
                 hit = h.collider.gameObject;
             if (hit != mouseOver)
             {
