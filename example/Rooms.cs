@@ -1,5 +1,5 @@
 // The host's part: what the rooms' scene files hold (walls, doors, artworks, the objects
-// SendQuitToScene reaches) and, in the library level, the library visitor's cameras.
+// SendQuitToScene reaches).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -22,7 +22,6 @@ namespace MuseumHost
         /// leaves are RoomScripts').</summary>
         public static void Build(World world, string level)
         {
-            if (level == "mediatheque") { LibraryVisitor(); return; }
             string[] rooms = world.RoomNames.Where(r => r != "Intro" && r != "Mediatheque").ToArray();
             int i = Array.IndexOf(rooms, level);
             if (i < 0) return;
@@ -58,17 +57,6 @@ namespace MuseumHost
                 uv = new[] { new Vector2(0, 0), new Vector2(u, 0), new Vector2(0, 1), new Vector2(u, 1) },
                 triangles = new[] { 0, 2, 1, 2, 3, 1 }
             };
-        }
-
-        /// <summary>What leaving the library needs (unless the library's own level made it): the
-        /// library visitor with its wall camera (the main camera there) and its text camera.</summary>
-        static void LibraryVisitor()
-        {
-            if (GameObject.Find("visitor/Wall Camera/Interface Text Camera")) return;
-            var visitor = World.Make("visitor", null, new Vector3(0, 3, -5));
-            var wall = World.Make("Wall Camera", visitor.transform, new Vector3(0, 3, -5), typeof(Camera));
-            wall.tag = "MainCamera";
-            World.Make("Interface Text Camera", wall.transform, new Vector3(0, 3, -5), typeof(Camera));
         }
     }
 }

@@ -126,7 +126,7 @@ namespace MuseumHost
                 if (f.FieldType == typeof(GUIStyle)) f.SetValue(c, new GUIStyle { name = f.Name });
                 else if (f.FieldType == typeof(GUISkin)) f.SetValue(c, Skin(f.Name));
                 else if (f.FieldType == typeof(Texture2D) || f.FieldType == typeof(Texture)) f.SetValue(c, Blank(f.Name));
-                else if (f.FieldType == typeof(Texture2D[])) f.SetValue(c, Enumerable.Range(0, 8).Select(i => Blank(f.Name + i)).ToArray());
+                else if (f.FieldType == typeof(Texture2D[])) f.SetValue(c, Textures(f.Name, 8));
             }
             return c;
         }

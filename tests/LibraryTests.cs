@@ -91,10 +91,7 @@ public class LibraryTests
         string dir = Path.Combine(m.Dir, "big", "library");
         Directory.CreateDirectory(dir);
         File.WriteAllText(Path.Combine(dir, "records.xml"), "<library>" + string.Concat(Enumerable.Range(0, 450).Select(i => $"<r id='{i}' type='x' w='4' h='3'/>")) + "</library>");
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = TestMuseum.FreePort();
         using var server = new MuseumServer.LibraryServer(Path.GetDirectoryName(dir), port);
         MuseumController.libraryQuery = $"http://127.0.0.1:{port}/library/";
         m.Run("type x", "key return");

@@ -19,16 +19,22 @@ public sealed class TestMuseum : IDisposable
     {
         Copy(Path.Combine(Root, "Museum_Data"), DataPath);
         // Each run gets a free port of its own: the config's URLs are a setting.
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        Port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        Port = FreePort();
         foreach (var xml in Directory.GetFiles(DataPath, "*.xml", SearchOption.AllDirectories))
             File.WriteAllText(xml, File.ReadAllText(xml).Replace("127.0.0.1:8642", "127.0.0.1:" + Port));
         if (start) Start();
     }
 
     public readonly int Port;
+
+    public static int FreePort()
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
     public string DataPath => Path.Combine(Dir, "data");
     public string State => Path.Combine(Dir, "state");
     /// <summary>The medias root the server serves (a test may point it at its own copy).</summary>

@@ -213,15 +213,11 @@ namespace MuseumServer
                     new XAttribute("url", media + ThumbFile(x)), new XAttribute("tm", Kind(F(x, "f"))), new XAttribute("id", F(x, "id")))));
         }
 
-        /// <summary>Length of an Ogg Vorbis file: last page's granule position over the sample rate (0 if unreadable).</summary>
+        /// <summary>Length of an Ogg Vorbis file, read with NVorbis as the engine stand-in does (0 if unreadable).</summary>
         static double OggSeconds(string file)
         {
-            if (!File.Exists(file)) return 0;
-            byte[] b = File.ReadAllBytes(file);
-            int id = b.AsSpan().IndexOf("\u0001vorbis"u8), last = b.AsSpan().LastIndexOf("OggS"u8);
-            if (id < 0 || last < 0 || last + 14 > b.Length || id + 16 > b.Length) return 0;
-            int rate = BitConverter.ToInt32(b, id + 12);
-            return rate > 0 ? BitConverter.ToInt64(b, last + 6) / (double)rate : 0;
+            try { using var reader = new NVorbis.VorbisReader(file); return reader.TotalTime.TotalSeconds; }
+            catch (Exception) { return 0; }
         }
     }
 }

@@ -257,25 +257,23 @@ namespace UnityEngine
     /// <summary>A screen-space element; the host draws the enabled ones on active objects after the OnGUI pass.</summary>
     public class GUIElement : Behaviour
     {
-        public static void DrawAll()
-        {
-            foreach (GUIElement e in Object.FindObjectsOfType(typeof(GUIElement)))
-                if (e && e.enabled) e.Draw();
-        }
+        public static void DrawAll() { foreach (var e in Visible()) e.Draw(); }
+        /// <summary>The enabled elements on active objects that have something to show.</summary>
+        static IEnumerable<GUIElement> Visible() => Object.FindObjectsOfType(typeof(GUIElement)).Cast<GUIElement>().Where(e => e && e.enabled && e.Shown);
         internal virtual void Draw() { }
         internal virtual bool Shown => false;
         /// <summary>Its position is in viewport units; the size is the element's own.</summary>
         public virtual Rect GetScreenRect() => new Rect(transform.position.x * Screen.width, transform.position.y * Screen.height, 0, 0);
         public bool HitTest(Vector3 screenPosition) => GetScreenRect().Contains(screenPosition);
         /// <summary>The shown element under that point nearest the viewer (highest z), or null.</summary>
-        internal static GUIElement At(Vector3 screenPosition) => Object.FindObjectsOfType(typeof(GUIElement)).Cast<GUIElement>()
-            .Where(e => e && e.enabled && e.Shown && e.HitTest(screenPosition)).OrderByDescending(e => e.transform.position.z).FirstOrDefault();
+        internal static GUIElement At(Vector3 screenPosition) =>
+            Visible().Where(e => e.HitTest(screenPosition)).OrderByDescending(e => e.transform.position.z).FirstOrDefault();
     }
 
     public class GUIText : GUIElement
     {
         public string text = "";
-        internal override void Draw() { if (Shown) Host.Draw("GUIText", GUI.Flat(text)); }
+        internal override void Draw() => Host.Draw("GUIText", GUI.Flat(text));
         internal override bool Shown => !string.IsNullOrEmpty(text);
         /// <summary>Anchored at its upper left; 8 by 16 pixels a character.</summary>
         public override Rect GetScreenRect()
@@ -291,8 +289,8 @@ namespace UnityEngine
         public Texture texture;
         public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
         public Rect pixelInset;
-        /// <summary>Drawn when it has a texture and is not fully transparent.</summary>
-        internal override void Draw() { if (Shown) Host.Draw("GUITexture", texture.name); }
+        internal override void Draw() => Host.Draw("GUITexture", texture.name);
+        /// <summary>When it has a texture and is not fully transparent.</summary>
         internal override bool Shown => texture && color.a > 0;
         public override Rect GetScreenRect() { Rect at = base.GetScreenRect(); return new Rect(at.x + pixelInset.x, at.y + pixelInset.y, pixelInset.width, pixelInset.height); }
     }

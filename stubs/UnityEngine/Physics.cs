@@ -152,11 +152,10 @@ namespace UnityEngine
         public float aspect => (float)Screen.width / Screen.height;
         float TanHalf => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 
-        public Ray ScreenPointToRay(Vector3 p)
-        {
-            float x = (p.x / Screen.width * 2 - 1) * TanHalf * aspect, y = (p.y / Screen.height * 2 - 1) * TanHalf;
-            return new Ray(transform.position, transform.rotation * new Vector3(x, y, 1));
-        }
+        /// <summary>The way through that pixel in the camera's space, one unit deep.</summary>
+        Vector3 Through(Vector3 p) => new Vector3((p.x / Screen.width * 2 - 1) * TanHalf * aspect, (p.y / Screen.height * 2 - 1) * TanHalf, 1);
+
+        public Ray ScreenPointToRay(Vector3 p) => new Ray(transform.position, transform.rotation * Through(p));
 
         /// <summary>Pixels from the bottom left; z is the distance in front of the camera.</summary>
         public Vector3 WorldToScreenPoint(Vector3 w)
@@ -166,11 +165,7 @@ namespace UnityEngine
             return new Vector3((l.x / (l.z * TanHalf * aspect) + 1) / 2 * Screen.width, (l.y / (l.z * TanHalf) + 1) / 2 * Screen.height, l.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 p)
-        {
-            float x = (p.x / Screen.width * 2 - 1) * TanHalf * aspect, y = (p.y / Screen.height * 2 - 1) * TanHalf;
-            return transform.position + transform.rotation * new Vector3(x * p.z, y * p.z, p.z);
-        }
+        public Vector3 ScreenToWorldPoint(Vector3 p) => transform.position + transform.rotation * (Through(p) * p.z);
     }
 
     public class Collider : Component
