@@ -98,7 +98,7 @@ public class TexturePlayback : MonoBehaviour {
 	{
 		StartMoviePlaying ();
 		while (!IsMovieDonePlaying ()) {
-			UpdateTexture (m_Texture.GetInstanceID ());
+			UpdateTexture (m_Texture.GetNativeTextureID ());
 			yield return new WaitForSeconds (MovieFramerate);
 		}
 		mEnd ();
