@@ -153,5 +153,12 @@ public class LibraryTests
         Assert.Contains("Label: Synetia Associés", Host.Screen);
         m.Run("click _close_", "wait 0.1");
         Assert.Equal(0, Count("Production"));
+
+        // A failed request shows nothing and gives control back.
+        MuseumController.mediasfolder += "none/";
+        m.Run("key space", "click GENERAL TERMS & CREDITS", "wait 0.5");
+        Assert.DoesNotContain("Button: _close_", Host.Screen);
+        Assert.False(MuseumController.SceneLoading);
+        Assert.DoesNotContain("Credits.OnGUI", m.Log);
     }
 }

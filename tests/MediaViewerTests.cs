@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
@@ -16,11 +17,36 @@ public class MediaViewerTests
     {
         var m = new TestMuseum();
         m.Run("wait 20", "click _close_");
+        Open(m, id);
+        return m;
+    }
+
+    static void Open(TestMuseum m, string id)
+    {
         var walk = GameObject.Find("ToKeep/Visitor").GetComponent(typeof(OneClickAndGo));
         typeof(OneClickAndGo).GetField("currentObjId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(walk, id);
         ((OneClickAndGo)walk).ViewMediaCard();
         m.Run("wait 1");
-        return m;
+    }
+
+    [Fact]
+    public void AnImageVideoOr360ViewThatFailsToLoadLeavesTheSlidesClickable()
+    {
+        using var m = new TestMuseum(start: false);
+        m.Medias = Path.Combine(m.Dir, "medias");
+        TestMuseum.Copy(Path.Combine(TestMuseum.Root, "medias"), m.Medias);
+        var missing = new[] { ("1101", "images/1101.jpg"), ("2001", "videos/2001.ogv"), ("1902.unity3d", "360/1902.unity3d") };
+        foreach (var (_, file) in missing)
+            File.Delete(Path.Combine(m.Medias, "library", "medias", file));
+        m.Start();
+        m.Run("wait 20", "click _close_");
+        foreach (var (id, file) in missing)
+        {
+            Open(m, id);
+            Assert.Contains(file + ": 404", m.Log);
+            Assert.Contains("getfiche.php?ref=", m.Run("click button", "wait 1"));
+            m.Run("click _close_", "wait 1");
+        }
     }
 
     [Fact]

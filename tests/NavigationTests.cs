@@ -100,11 +100,12 @@ public class NavigationTests
     }
 
     [Fact]
-    public void AFailedBundleReturnsToTheRoomLeftAndCanBeAskedForAgain()
+    public void AFailedBundleReturnsToTheRoomLeftAndCanBeAskedForAgainAndTheBundleShownLoadsNothing()
     {
         using var m = new TestMuseum(start: false);
         string config = Path.Combine(m.DataPath, "XML", "config.xml");
-        File.WriteAllText(config, File.ReadAllText(config).Replace("\"Company.unity3d\"", "\"gone/Company.unity3d\"").Replace("\"Black.unity3d\"", "\"gone/Black.unity3d\""));
+        File.WriteAllText(config, File.ReadAllText(config).Replace("\"Company.unity3d\"", "\"gone/Company.unity3d\"").Replace("\"Black.unity3d\"", "\"gone/Black.unity3d\"")
+            .Replace("\"White.unity3d\"", "\"Hall.unity3d\""));
         m.Start();
         m.Run("wait 20", "click _close_");
         // Twice each: by the door (the room left is reloaded), then by the map (its entry names an arrival marker).
@@ -118,6 +119,10 @@ public class NavigationTests
                 Assert.Equal(0f, GameObject.Find("ToKeep/FadeInOut").guiTexture.color.a);
                 Assert.Contains("Button: MapButtonSOLO", Host.Screen);
             }
+        // A room whose bundle is the one shown: nothing is loaded and the screen comes back.
+        Assert.DoesNotContain("level loaded", m.Run("click MapButtonSOLO", "click MoreButton", "click 3 White", "wait 6", "click MapButtonCLOSE"));
+        Assert.False(MuseumController.SceneLoading);
+        Assert.Equal(0f, GameObject.Find("ToKeep/FadeInOut").guiTexture.color.a);
     }
 
     [Fact]

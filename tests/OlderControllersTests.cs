@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using MuseumHost;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,22 @@ public class OlderControllersTests
     static float Speed(GameObject visitor) => ((OneClickAndGo)visitor.GetComponent(typeof(OneClickAndGo))).MetersBySeconds;
     static JS_MouseLook_WhenMouseDown Look(string path) => (JS_MouseLook_WhenMouseDown)GameObject.Find(path).GetComponent(typeof(JS_MouseLook_WhenMouseDown));
     static (float x, float y) Axes() => (Look("ToKeep/Visitor/FPC").sensitivityX, Look("ToKeep/Visitor/FPC/Main Camera").sensitivityY);
+
+    [Fact]
+    public void MuseumSceneControllerGivesTheScreenBackAfterAFailedHallAndAsksForItAgain()
+    {
+        using var m = new TestMuseum(start: false); // no server: the hall's bundle cannot be fetched
+        dynamic c = Scene(m, typeof(MuseumSceneController)).GetComponent(typeof(MuseumSceneController));
+        (c.faderInOut, c.BlackColor) = (World.Make("FadeInOut", null, default, typeof(GUITexture)), Color.black);
+        for (int i = 1; i <= 2; i++)
+        {
+            if (i == 2) GameObject.Find("ToKeep/Visitor").SendMessage("StartDownload", new string[] { "Hall", null });
+            m.Run("wait 5");
+            Assert.Equal(i, Host.LogLines.Count(l => l.StartsWith("SCENE download failed")));
+            Assert.Equal(0f, ((GameObject)c.faderInOut).guiTexture.color.a);
+            Assert.False(MuseumSceneController.SceneLoading);
+        }
+    }
 
     [Fact]
     public void SettingsToKillSlidersSetBothAxesAndTheSpeedAndDefaultResetsThem()

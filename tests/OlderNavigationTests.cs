@@ -108,8 +108,11 @@ public class OlderNavigationTests : IDisposable
         Assert.Equal(4.064758f, At.y, 4);
         Host.MouseUp(); Host.Frame();
         Aim(new Vector3(0, 5, 29.5f));
+        float z = At.z;
         Host.MouseDown(); Host.Frame();
         Assert.EndsWith("FOCUS : DEAD END", label.guiText.text);
+        Host.Frame();
+        Assert.InRange(At.z, z, z + 1); // walking for the wall's distance, not there at once
     }
 
     [Fact]
@@ -142,6 +145,13 @@ public class OlderNavigationTests : IDisposable
         Assert.True(At.z < -13);
         Host.Run(time / 2);
         Assert.Equal(-12, At.z, 3);
+
+        // A closed surface with no zoomable object near: the walk takes its distance over the speed too.
+        Box("Wall", new Vector3(0, 5, 30), new Vector3(60, 10, 1), "Closed");
+        Aim(new Vector3(0, 6, 29.5f));
+        Press(0.02f);
+        Host.Run(1);
+        Assert.InRange(At.z, -11.9f, 0);
     }
 
     [Fact]

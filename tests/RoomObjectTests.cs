@@ -59,8 +59,8 @@ public class RoomObjectTests
     public void MeshCombinatorMergesTheChildrenIntoItsMeshAndCollider()
     {
         using var m = Scene();
-        var root = Make("Combined", 0, typeof(MeshCollider));
-        var parts = new[] { 0, 2 }.Select(x => World.Make("part", root.transform, new Vector3(x, 0, 0), typeof(MeshFilter))).ToArray();
+        var root = Make("Combined", 5, typeof(MeshCollider)); // off the origin: the mesh is in its own space
+        var parts = new[] { 5, 7 }.Select(x => World.Make("part", root.transform, new Vector3(x, 0, 0), typeof(MeshFilter))).ToArray();
         foreach (var p in parts)
             p.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up, Vector3.right }, triangles = new[] { 0, 1, 2 } };
         root.AddComponent<MeshCombinator>();

@@ -35,9 +35,18 @@ public class UpdateTests
         m.Run("click How to Use...");
         Assert.Contains("getfiche.php?ref=How-to-use", m.Log);
 
+        string newer = File.ReadAllText(served).Replace("release=\"2.1\"", "release=\"2.2\"");
         File.Delete(served);
         visitor.SendMessage("ApplicationDatasUpdate");
         m.Run("wait 0.1");
         Assert.Equal(": UPDATE ERROR.", MuseumController.application_release);
+
+        // A newer release whose catalogue cannot be fetched is not saved.
+        File.WriteAllText(served, newer);
+        File.Delete(Path.Combine(m.Medias, "updates", "XML", "4unity.xml"));
+        visitor.SendMessage("ApplicationDatasUpdate");
+        m.Run("wait 0.1");
+        Assert.Equal(": UPDATE ERROR.", MuseumController.application_release);
+        Assert.Contains("release=\"2.1\"", File.ReadAllText(Path.Combine(data, "config.xml")));
     }
 }

@@ -60,8 +60,9 @@ public class ClickMoveController : MonoBehaviour
                         if (h.collider.tag == "Closed")
                         {
                             // For Closed surfaces, a second ray of 10 units on ZoomableLayer tells
-                            // a reachable mannequin from a dead end.
-                            if (Physics.Raycast(MouseInputRay, out h, 10, ZoomableLayer))
+                            // a reachable mannequin from a dead end; its hit is kept apart, so the
+                            // move time below uses the surface's distance.
+                            if (Physics.Raycast(MouseInputRay, out RaycastHit zoomable, 10, ZoomableLayer))
                             {
                                 Focus = "MANNEQUIN";
                             }

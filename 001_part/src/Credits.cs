@@ -117,8 +117,13 @@ public class Credits : MonoBehaviour
 			xmlCats = xmlResult.GetElementsByTagName("cat");
 			xmlCatsTitle = xmlResult.GetElementsByTagName("title");
 			xmlResult=(null);
+			// Set once the request has succeeded, so OnGUI has its lists.
+			GUIActive=(true);
 		}
-		// Set once the request completes, whether or not it succeeded.
-		GUIActive=(true);
+		else
+		{
+			// A failed request shows nothing and gives control back, as the close button does.
+			GameObject.Find("Visitor").SendMessage("CloseFloatingPanel",true);
+		}
 	}
 }

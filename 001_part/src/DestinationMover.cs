@@ -59,9 +59,10 @@ public class DestinationMover : MonoBehaviour
                 {
                     if (h.collider.tag == "Closed")
                     {
-                        // For Closed surfaces this second ray of 10 units on ZoomableLayer
-                        // replaces h, so the move time below then uses that hit's distance.
-                        if (Physics.Raycast(r, out h, 10, ZoomableLayer))
+                        // For Closed surfaces this second ray of 10 units on ZoomableLayer tells
+                        // a mannequin from a closed surface; its hit is kept apart, so the move
+                        // time below uses the surface's distance.
+                        if (Physics.Raycast(r, out RaycastHit zoomable, 10, ZoomableLayer))
                         {
                             Focus = "Mannequin";
                         }

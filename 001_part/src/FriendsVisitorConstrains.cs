@@ -21,7 +21,7 @@ public class FriendsVisitorConstrains : MonoBehaviour
 	public virtual void DoButton()
 	{
 		// Stops any turn still running from an earlier click, so it cannot fight the new move.
-		iTween.Stop(VISITOR, "LookTo");
+		iTween.Stop(FPC, "LookTo");
 		var visitor = VISITOR;
 		var moveArgs = new Hash();
 		// Only x and z are given, so the visitor keeps its height.

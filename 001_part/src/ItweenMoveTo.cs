@@ -23,7 +23,8 @@ public class ItweenMoveTo : MonoBehaviour
 
     public virtual void OnMouseUp()
     {
-        if ((Time.time - LastClick) < .3f)
+        // Vector3.zero is "no point": the cursor left the surface before the release.
+        if ((Time.time - LastClick) < .3f && HitPoint != Vector3.zero)
         {
             GameObject go = Vcam;
             Hash h = new Hash();

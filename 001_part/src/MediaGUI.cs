@@ -673,8 +673,9 @@ public class MediaGUI : MonoBehaviour
             cindex = 0;
             Current_View = texs[cindex];
             RotationEnabled = true;
-            unableToReload = true;
         }
+        // Set whether or not the bundle loaded, so related slides can be clicked again either way.
+        unableToReload = true;
     }
 
 	public virtual IEnumerator GetVideoInfo()
@@ -709,8 +710,8 @@ public class MediaGUI : MonoBehaviour
 		www = new WWW(mediaUrl);
 		MovieTexture movieTexture = www.movie;
 		// Polls readiness instead of waiting for the whole download, so playback starts while the
-		// movie is still streaming.
-		while (!movieTexture.isReadyToPlay)
+		// movie is still streaming; a failed download ends the wait.
+		while (!movieTexture.isReadyToPlay && www != null && www.error == null)
 		{
 			yield return null;
 		}
@@ -753,8 +754,9 @@ public class MediaGUI : MonoBehaviour
             tex = new Texture2D(4, 4, TextureFormat.RGB24, false);
             www.LoadImageIntoTexture(tex);
             Current_View = tex;
-            unableToReload = true;
         }
+        // Set whether or not the image loaded, so related slides can be clicked again either way.
+        unableToReload = true;
     }
 
 	/// <summary>
@@ -938,9 +940,9 @@ public class MediaGUI : MonoBehaviour
                 urlSlidePic = related[m].Attributes["url"].Value;
                 wwwSlide = new WWW(urlSlidePic);
                 yield return wwwSlide;
-                // The strip may have been cleared or rebuilt while waiting, so the slot index is
-                // checked against the current length.
-                if (wwwSlide != null && wwwSlide.isDone && wwwSlide.error == null && SlidesPicture != null && SlidesPicture.length > 0 && checked(m + 1) < SlidesPicture.length)
+                // The strip may have been cleared or rebuilt while waiting, so the list is checked
+                // against the one this loader fills and the slot index against the current length.
+                if (wwwSlide != null && wwwSlide.isDone && wwwSlide.error == null && xmlRelated == related && SlidesPicture != null && SlidesPicture.length > 0 && checked(m + 1) < SlidesPicture.length)
                 {
                     WWW wWW2 = wwwSlide;
                     object obj2 = SlidesPicture[checked(m + 1)];
@@ -952,12 +954,13 @@ public class MediaGUI : MonoBehaviour
                 }
                 wwwSlide.Dispose();
                 wwwSlide = null;
-                // Stops when the panel is closed or ClearMediaMemory drops the related list.
+                // Stops when the panel is closed, or when ClearMediaMemory drops the related list or
+                // another result replaces it.
                 if (!GUIActive)
                 {
                     break;
                 }
-                if (xmlRelated == null)
+                if (xmlRelated != related)
                 {
                     break;
                 }

@@ -16,7 +16,9 @@ public class MeshCombinator : MonoBehaviour
 		for (var i = 0; i < meshFilters.Length; i++)
 		{
 			combine[i].mesh = (Mesh)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(meshFilters[i], "sharedMesh"), typeof(Mesh));
-			combine[i].transform = meshFilters[i].transform.localToWorldMatrix;
+			// Each part is placed relative to this object, whose own transform is applied again when
+			// the merged mesh is drawn.
+			combine[i].transform = transform.worldToLocalMatrix * meshFilters[i].transform.localToWorldMatrix;
 			// Hides the source meshes, including this object, which is shown again at the end.
 			meshFilters[i].gameObject.active = false;
 		}

@@ -495,8 +495,8 @@ public class MuseumController : MonoBehaviour
     public virtual void StartDownload(object NextScene)
     {
         // Requests are ignored while a load is in progress. SceneLoading is cleared by
-        // ScreenFadeIN (when not coming from the intro), by EndOfOpenningAnimation, or by a failed
-        // download.
+        // ScreenFadeIN (when not coming from the intro), by EndOfOpenningAnimation, by a failed
+        // download, or by a request for the scene already shown.
         if (SceneLoading)
             return;
         RuntimeServices.SetProperty(gameObject.GetComponent("OneClickAndGo"), "BottomBarVisible", false);
@@ -568,9 +568,12 @@ public class MuseumController : MonoBehaviour
         // The bundle file name without its extension doubles as the level name handed to
         // LoadLevel. For example, a url of "Hall.unity3d" gives "Hall".
         SceneName = Path.GetFileNameWithoutExtension(sceneUrl);
-        // Asking for the scene already shown does nothing.
+        // Asking for the scene already shown loads nothing: the screen fades back in and the lock is
+        // released.
         if (SceneName == LastSceneName)
         {
+            FadeScreenToTransparent();
+            SceneLoading = false;
             yield break;
         }
         // This must run before SendQuitToScene. When leaving the Mediatheque, that method checks

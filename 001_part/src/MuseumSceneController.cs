@@ -6,8 +6,9 @@ public class MuseumSceneController : MonoBehaviour
 {
     private WWW download;
     /// <summary>
-    /// Set by StartDownload and cleared by ScreenFadeIN, EndOfOpenningAnimation or a failed
-    /// download. While set, new loads and the settings key are ignored.
+    /// Set by StartDownload and cleared by ScreenFadeIN, EndOfOpenningAnimation, a failed
+    /// download or a request for the hall already shown. While set, new loads and the settings
+    /// key are ignored.
     /// </summary>
     public static bool SceneLoading = false;
     private AssetBundle assetBundle;
@@ -286,9 +287,9 @@ public class MuseumSceneController : MonoBehaviour
             GUILayout.Space(10);
             GUILayout.BeginHorizontal();
             if(GUILayout.Button("Default Values")) {
-                    // These match the ReadPrefs defaults. They are stored only when the panel
-                    // closes through WritePrefs.
-                    MouseLookX_script.sensitivityX = 10f;
+                    // These match the ReadPrefs defaults, both look axes included. They are stored
+                    // only when the panel closes through WritePrefs.
+                    MouseLookX_script.sensitivityX = MouseLookY_script.sensitivityY = 10f;
                     OneClickAndGo_script.MetersBySeconds = 1f;
                     AudioListener.volume = 0.8f;
                     QualitySettings.currentLevel = QualityLevel.Beautiful;
@@ -423,8 +424,8 @@ public class MuseumSceneController : MonoBehaviour
 			// gives "Very". It must match a level inside the bundle for LoadLevel to find it.
 			SceneName = System.IO.Path.GetFileNameWithoutExtension(SceneUrl);
 			// Asking for the hall already shown ends the load here, before any quit, unload or
-			// download.
-			if (SceneName == LastSceneName) yield break;
+			// download: the screen fades back in and the lock is released.
+			if (SceneName == LastSceneName) { FadeScreenToTransparent(); SceneLoading = false; yield break; }
 			// The camera is set before SendQuitToScene so that its Mediatheque branch, which
 			// checks SceneName, leaves these values in place.
 			if (SceneName == "Very") {
@@ -432,10 +433,12 @@ public class MuseumSceneController : MonoBehaviour
 				Camera.main.farClipPlane = 20;
 			} 
 			// This must run while LastSceneName still names the outgoing hall; it is overwritten
-			// two lines below.
+			// below.
 			SendQuitToScene();    
 			if (SceneArgs[1] == null) ComeForm = LastSceneName; else ComeForm = (string)SceneArgs[1];
  	         
+			// The hall left is kept for a failed download to go back to.
+			var SceneLeft = LastSceneName;
 			LastSceneName = SceneName;
 			UnloadLastBundle();    
 			if (Application.isEditor) print ("------------------------->SCENE "+ SceneName + " IsVersionCached=" + Caching.IsVersionCached(SceneUrl, 1));
@@ -455,6 +458,9 @@ public class MuseumSceneController : MonoBehaviour
 				download.Dispose();
 				download=null;
 				SceneLoading = false;
+				// The hall left stays shown and the failed one can be asked for again.
+				LastSceneName = SceneLeft;
+				FadeScreenToTransparent();
 			}
 			if (Application.isEditor) { 
 				// The division by 1048576 is on integers, so whole megabytes only: 5,500,000 bytes

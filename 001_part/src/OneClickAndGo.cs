@@ -1269,15 +1269,17 @@ public class OneClickAndGo : MonoBehaviour
 		yield return www;
 		if (www.error != null)
 		{
+			// Nothing is saved, so the next check finds the new release again.
+			MuseumController.application_release = ": UPDATE ERROR.";
 			MonoBehaviour.print("XML DATAS download failed. (Incorrect link?) " + DataBaseXML);
+			yield break;
 		}
 		else
 		{
 			this.WriteFile("XML" + Path.DirectorySeparatorChar + "4unity.xml", www.text);
 			this.xml_datas.LoadXml(WWW.UnEscapeURL(www.text));
 		}
-		// The config is saved and applied even when the catalogue download failed, so the release
-		// is marked new with old catalogue data.
+		// The config is saved and applied only once the catalogue is in.
 		this.WriteFile("XML" + Path.DirectorySeparatorChar + "config.xml", www_config.text);
 		MuseumController.xml.LoadXml(WWW.UnEscapeURL(www_config.text));
 		MuseumController.application_release = currentversion + " : UPDATED with SUCCESS to version " + new_application_release;
@@ -1406,6 +1408,8 @@ public class OneClickAndGo : MonoBehaviour
 		this.VignetteRatio = resultX / resultY;
 		// GetPixels needs a readable texture and an area inside it.
 		Color[] pix = this.currentObj.GetPixels(((int) subTextureRect.x), ((int) subTextureRect.y), ((int) subTextureRect.z), ((int) subTextureRect.w));
+		// A thumbnail kept from a bar hidden without W_EndClose is freed before it is replaced.
+		UnityEngine.Object.Destroy(this.vignette);
 		this.vignette = new Texture2D(((int) subTextureRect.z), ((int) subTextureRect.w), TextureFormat.ARGB32, false);
 		this.vignette.SetPixels(0, 0, ((int) subTextureRect.z), ((int) subTextureRect.w), pix);
 		this.vignette.Apply();

@@ -791,11 +791,11 @@ public class UIGenerator : MonoBehaviour {
 			if(keywordSelected.length > 0)
 			{
 				Array tempArray = new Array();
-				foreach(int indexKW in keywordSelected)
+				foreach(int keywordID in keywordSelected)
 				{
-					// keywordSelected holds positions within the subcategory's children, not
-					// keyword ids, and each name is URL-escaped.
-					System.Xml.XmlNode keyword = subCat.ChildNodes[indexKW];
+					// keywordSelected holds the ids the keyword buttons send, so each keyword is
+					// found by its id attribute, and each name is URL-escaped.
+					System.Xml.XmlNode keyword = subCat.SelectSingleNode("*[@id='"+keywordID+"']");
 					tempArray.Push(WWW.EscapeURL(keyword.Attributes["name"].Value));
 				}
 				

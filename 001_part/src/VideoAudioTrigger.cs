@@ -53,7 +53,7 @@ public class VideoAudioTrigger  : MonoBehaviour {
 		}
 		
 		// Leaving the radius clears VideoEnabled, so a load can be started again on return.
-		if (distance >= DistanceOfLoading){
+		if (distance > DistanceOfLoading){
 			VideoEnabled=false;
 			if (VideoReady&&movieTexture.isPlaying) {
 				VideoFaceSupport.collider.enabled=false;
@@ -75,10 +75,17 @@ public class VideoAudioTrigger  : MonoBehaviour {
 		
 		 
 		VideoEnabled=true;
+		// A load started again before the last one was ready frees that one first.
+		if (www!=null) www.Dispose();
+		if (movieTexture) Destroy(movieTexture);
 			
         www=new WWW(FullUrl);
 		movieTexture=www.movie;
-		while (!movieTexture.isReadyToPlay) yield return null;
+		while (!movieTexture.isReadyToPlay && www.error==null) yield return null;
+		if (www.error!=null){
+			print("VIDEO download failed. (Incorrect link?) " + FullUrl);
+			yield break;
+		}
 		Visitor.SendMessage("AudioFadeOUT");
 		VideoFaceSupport.renderer.material.mainTexture = movieTexture;
 		movieTexture.loop=true;

@@ -44,7 +44,7 @@ public class VideoTrigger : MonoBehaviour {
 			}
 		}
 		
-		if (distance >= DistanceOfLoading){
+		if (distance > DistanceOfLoading){
 			VideoEnabled=false;
 			if (VideoReady&&movieTexture.isPlaying) {
 				movieTexture.Pause();
@@ -64,10 +64,17 @@ public class VideoTrigger : MonoBehaviour {
 		
 		 
 		VideoEnabled=true;
+		// A load started again before the last one was ready frees that one first.
+		if (www!=null) www.Dispose();
+		if (movieTexture) Destroy(movieTexture);
 			
         www=new WWW(FullUrl);
 		movieTexture=www.movie;
-		while (!movieTexture.isReadyToPlay) yield return null;
+		while (!movieTexture.isReadyToPlay && www.error==null) yield return null;
+		if (www.error!=null){
+			print("VIDEO download failed. (Incorrect link?) " + FullUrl);
+			yield break;
+		}
 		VideoFaceSupport.renderer.material.mainTexture = movieTexture;
 		movieTexture.loop=true;
 		movieTexture.Play();		

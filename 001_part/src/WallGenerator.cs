@@ -80,7 +80,7 @@ public class WallGenerator : MonoBehaviour
 				
 		if(displayNoResult)
 		{
-			noResultRect = new Rect((Screen.width-loadingImage.width)/2,(Screen.height-loadingImage.height)/2.5F,loadingImage.width,loadingImage.height);
+			noResultRect = new Rect((Screen.width-noResultImage.width)/2,(Screen.height-noResultImage.height)/2.5F,noResultImage.width,noResultImage.height);
 			GUI.Label(noResultRect,noResultImage);
 		}
 	}
