@@ -123,6 +123,8 @@ public class Credits : MonoBehaviour
 		else
 		{
 			// A failed request shows nothing and gives control back, as the close button does.
+			www.Dispose();
+			www=(null);
 			GameObject.Find("Visitor").SendMessage("CloseFloatingPanel",true);
 		}
 	}

@@ -661,6 +661,10 @@ public class MediaGUI : MonoBehaviour
         Zoom = 1f;
         shiftHorizontal = 0f;
         shiftVertical = 0f;
+        if (www != null)
+        {
+            www.Dispose();
+        }
         // The downloaded asset bundle must hold the animation frames as Texture2D assets. They are
         // played in the order LoadAll returns them.
         www = new WWW(mediaUrl);
@@ -707,6 +711,10 @@ public class MediaGUI : MonoBehaviour
 			mediaUrl = RuntimeServices.op_Addition(mediaUrl, "_hq");
 		}
 		mediaUrl = RuntimeServices.op_Addition(mediaUrl, str2);
+		if (www != null)
+		{
+			www.Dispose();
+		}
 		www = new WWW(mediaUrl);
 		MovieTexture movieTexture = www.movie;
 		// Polls readiness instead of waiting for the whole download, so playback starts while the
@@ -719,6 +727,10 @@ public class MediaGUI : MonoBehaviour
 		{
 			// The movie's own dimensions replace the ratio read from the document record.
 			ImageRatio = UnityBuiltins.parseFloat(movieTexture.width) / UnityBuiltins.parseFloat(movieTexture.height);
+			if (mediaDuration <= 0f)
+			{
+				mediaDuration = movieTexture.duration;
+			}
 			Current_View = movieTexture;
 			RuntimeServices.SetProperty(Current_View, "loop", true);
 			audio.clip = movieTexture.audioClip;
@@ -745,6 +757,10 @@ public class MediaGUI : MonoBehaviour
         Zoom = 1f;
         shiftHorizontal = 0f;
         shiftVertical = 0f;
+        if (www != null)
+        {
+            www.Dispose();
+        }
         www = new WWW(mediaUrl);
         yield return www;
         if (www != null && www.isDone && www.error == null)
@@ -827,6 +843,11 @@ public class MediaGUI : MonoBehaviour
             if (rootNode.Attributes["duration"] != null)
             {
                 mediaDuration = UnityBuiltins.parseFloat(rootNode.Attributes["duration"].Value);
+            }
+            else
+            {
+                // A record without a duration takes the movie's own once it is ready.
+                mediaDuration = 0f;
             }
             XmlNode desc = xmlResult.GetElementsByTagName("desc").Item(0);
             Current_Text = desc.InnerText;
